@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class HitParticles
+{
+    public PhysicMaterial HitMaterial;
+    public ParticleSystem Particles;
+}

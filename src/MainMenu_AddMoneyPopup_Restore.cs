@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MainMenu_AddMoneyPopup_Restore : MonoBehaviour {
+	
+	public MainMenu_Button button;
+}
