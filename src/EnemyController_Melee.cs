@@ -100,8 +100,8 @@ public class EnemyController_Melee : EnemyController {
   public override void Update() {
     base.Update();
 
-    // The state machine is frozen whenever the game is not in its Normal state.
-    if (PlayerManager.State != PlayerManager.GameState.Normal) {
+    // The state machine is frozen whenever the game is not in its Play state.
+    if (PlayerManager.State != GameState.Play) {
       return;
     }
 

@@ -123,7 +123,7 @@ public class EnemyController_Officer : EnemyController
 	{
 		base.Update();
 		
-		if (PlayerManager.State != GameManager.GameState.Running)
+		if (PlayerManager.State != GameState.Play)
 		{
 			return;
 		}

@@ -144,7 +144,7 @@ public class EnemyController_Swat : EnemyController {
 	public override void Update() {
 		base.Update();
 		
-		if (PlayerManager.State != GameState.INGAME) {
+		if (PlayerManager.State != GameState.Play) {
 			return;
 		}
 		

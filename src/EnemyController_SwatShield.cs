@@ -181,7 +181,7 @@ public class EnemyController_SwatShield : EnemyController
 		base.Update();
 		
 		// AI states are frozen while the game is not running, but base.Update still runs.
-		if (PlayerManager.State != GameState.Running)
+		if (PlayerManager.State != GameState.Play)
 		{
 			return;
 		}

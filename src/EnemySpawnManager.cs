@@ -64,7 +64,7 @@ public class EnemySpawnManager : MonoBehaviour
 		yield return new WaitForSeconds(3);
 
 		// Waits 3 seconds, then until the game state reaches Gameplay.
-		while(PlayerManager.State != GameState.Gameplay) { yield return null; }
+		while(PlayerManager.State != GameState.Play) { yield return null; }
 
 		SetStartEvent();
 	}

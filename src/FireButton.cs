@@ -55,7 +55,7 @@ public class FireButton : MonoBehaviour
     void Update()
     {
         // Nothing fires while not alive, and the press state is kept as is.
-        if ( PlayerManager.State != PlayerManager.PlayerState.Alive ) { return; }
+        if ( PlayerManager.State != GameState.Play ) { return; }
 
         if ( debug_MouseEnabled )
         {

@@ -29,7 +29,7 @@ public class Joystick : MonoBehaviour
 
     void Update()
     {
-        if ( PlayerManager.State != PlayerManager.PlayerState.Alive )
+        if ( PlayerManager.State != GameState.Play )
         {
             ResetJoystick();
             return;

@@ -34,7 +34,7 @@ public class Level1_ObjectiveFailCutscene : MonoBehaviour
     {
         // Only the first objective found at zero plays; the state check keeps a second cutscene
         // from starting.
-        if (PlayerManager.State != GameState.Running)
+        if (PlayerManager.State != GameState.Play)
             return;
 
         foreach (CutsceneCamera cutscene in Cutscenes)

@@ -29,7 +29,7 @@ public class Level3_ObjectiveFailCutscene : MonoBehaviour
 
     private void CheckIfDestroyed()
     {
-        if (PlayerManager.State != GameState.Running)
+        if (PlayerManager.State != GameState.Play)
             return;
 
         foreach (CutsceneCamera cutscene in Cutscenes)

@@ -215,7 +215,7 @@ public class PlayerHealth : MonoBehaviour
     }
 
     #region Events Invakers
-    protected void OnHit() { if (HitEvent != null) HitEvent(this, EventArgs.Empty); }
-    protected void OnDeath() { if (onDeath != null) onDeath(this, EventArgs.Empty); }
+    protected void OnHit() { if (HitEvent != null) HitEvent(); }
+    protected void OnDeath() { if (onDeath != null) onDeath(); }
     #endregion
 }

@@ -64,7 +64,7 @@ public class TargetObjectiveHealth : MonoBehaviour
 
     private void Update()
     {
-        if (PlayerManager.State != GameState.Running)
+        if (PlayerManager.State != GameState.Play)
             return;
 
         enemiesInRange = Physics.OverlapSphere(transform.position, Radius, EnemyLayers);

@@ -103,7 +103,7 @@ public class Targeting : MonoBehaviour
 	/// </summary>
 	void Update()
 	{
-		if (PlayerManager.State != PlayerStates.Alive)
+		if (PlayerManager.State != GameState.Play)
 			return;
 		
 		if (!WeaponTransform)

@@ -35,7 +35,7 @@ public class Tutorial_EnemySpawnManager : EnemySpawnManager {
         yield return new WaitForSeconds(3);
 
         // The rank is applied only once play is running, before the events are built from it.
-        while (PlayerManager.State != GameState.Running)
+        while (PlayerManager.State != GameState.Play)
             yield return null;
 
         playerManager.rank = fakePlayerRank;

@@ -237,7 +237,7 @@ public class Weapon_Shotgun : MonoBehaviour, IWeapon {
 				Spread = NormalSpread;
 			}
 
-			if (PlayerManager.State == PlayerState.Alive) {
+			if (PlayerManager.State == GameState.Play) {
 				// One shot fires BucksPerShot pellets through a coroutine and uses one round of
 				// ammo.
 				StartCoroutine(FireSingleShot(BucksPerShot));
@@ -253,7 +253,7 @@ public class Weapon_Shotgun : MonoBehaviour, IWeapon {
 		while (count > 0) {
 			// Stops the rest of the pellets if the player dies while the volley is still spread
 			// over frames.
-			if (PlayerManager.State != PlayerState.Alive) {
+			if (PlayerManager.State != GameState.Play) {
 				yield break;
 			}
 

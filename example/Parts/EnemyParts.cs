@@ -1,0 +1,7 @@
+// Scene parts: EnemyParts.
+using UnityEngine;
+
+public static class EnemyParts
+{
+    public static void AddToPlayLevel() { }
+}

@@ -1,0 +1,7 @@
+// Scene parts: MenuParts.
+using UnityEngine;
+
+public static class MenuParts
+{
+    public static void BuildMenuLevel() { }
+}

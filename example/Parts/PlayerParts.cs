@@ -1,0 +1,7 @@
+// Scene parts: PlayerParts.
+using UnityEngine;
+
+public static class PlayerParts
+{
+    public static void AddToPlayLevel() { }
+}

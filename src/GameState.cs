@@ -1,0 +1,9 @@
+/// <summary>
+/// The state of the level, kept in PlayerManager.State.
+/// </summary>
+public enum GameState
+{
+    Play,
+    Pause,
+    GameOver
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// One upgrade of a weapon, applied by WeaponUpgradeController.
+/// </summary>
+public interface IWeaponUpgrade
+{
+    void GetWeapon(GameObject parent);
+    void SetValues();
+}
