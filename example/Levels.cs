@@ -18,6 +18,7 @@ public static class Levels
                 PlayerParts.AddToPlayLevel();
                 EnemyParts.AddToPlayLevel();
                 EndParts.AddToPlayLevel();
+                WorldParts.AddToPlayLevel();
                 break;
         }
     }

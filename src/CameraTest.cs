@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The third-person camera on the main camera. A swipe on the right half of the screen turns its
-/// yaw X; it keeps behind and above the player at that yaw and looks at the player, and TP_Motor
-/// turns the player toward X.
+/// yaw X and pitch Y (SwipeLook inverts the swipe's y by the setting), scaled by the saved look
+/// sensitivity; it keeps behind and above the player at that yaw and looks at the player, and
+/// TP_Motor turns the player toward X.
 /// </summary>
 public class CameraTest : MonoBehaviour
 {
@@ -12,6 +13,10 @@ public class CameraTest : MonoBehaviour
     /// The camera's yaw in degrees.
     /// </summary>
     public float X { get { return x; } set { x = value; } }
+    /// <summary>
+    /// The camera's pitch in degrees, kept between MinY and MaxY.
+    /// </summary>
+    public float Y { get { return y; } }
     #endregion
 
 
@@ -28,8 +33,17 @@ public class CameraTest : MonoBehaviour
     /// Degrees of yaw per pixel of swipe.
     /// </summary>
     public float XSpeed = 0.3f;
+    public float YSpeed = 0.2f;
+    public float MinY = -20f;
+    public float MaxY = 40f;
+    /// <summary>
+    /// The key SettingsMenu_Sensitivity saves under (its object's name); 5 is the default setting.
+    /// </summary>
+    public string SensitivityKey = "Sensitivity";
 
     private float x;
+    private float y;
+    private float sensitivity = 1f;
     private Transform myTransform;
     private Transform target;
     #endregion
@@ -47,6 +61,7 @@ public class CameraTest : MonoBehaviour
         if (!ControllerScript) { ControllerScript = GameObject.FindWithTag("Player").GetComponent<TP_Controller>(); }
         target = ControllerScript.transform;
         x = target.eulerAngles.y;
+        sensitivity = PlayerPrefs.GetInt(SensitivityKey, 5) / 5f;
     }
 
     /// <summary>
@@ -59,10 +74,11 @@ public class CameraTest : MonoBehaviour
 
         if (PlayerManager.State == GameState.Play && SwipeLook.Instance != null)
         {
-            x += SwipeLook.Instance.SwipeDirection.x * XSpeed;
+            x += SwipeLook.Instance.SwipeDirection.x * XSpeed * sensitivity;
+            y = Mathf.Clamp(y - SwipeLook.Instance.SwipeDirection.y * YSpeed * sensitivity, MinY, MaxY);
         }
 
-        myTransform.position = target.position + Quaternion.Euler(0, x, 0) * new Vector3(0, Height, -Distance);
+        myTransform.position = target.position + Quaternion.Euler(y, x, 0) * new Vector3(0, Height, -Distance);
         myTransform.LookAt(target.position + Vector3.up * TargetHeight);
     }
     #endregion

@@ -33,6 +33,7 @@ public class EnemyController : MonoBehaviour, IEnemy
     #endregion
 
     private bool registered;
+    private bool weaponsSelected;
 
 
     #region MonoBehaviour Methods
@@ -50,6 +51,18 @@ public class EnemyController : MonoBehaviour, IEnemy
     {
         // An enemy that woke before the EnemyManager is added on its first update instead.
         if (!registered) { Register(); }
+
+        // No controller picks its gun: once every weapon under the enemy is awake, each is offered the
+        // selection (a gun takes ActiveWeapon; the melee hand takes it by itself when the player is near).
+        if (!weaponsSelected)
+        {
+            weaponsSelected = true;
+            foreach (MonoBehaviour b in GetComponentsInChildren<MonoBehaviour>())
+            {
+                IEnemyWeapon w = b as IEnemyWeapon;
+                if (w != null) { w.SelectWeapon(); }
+            }
+        }
     }
     #endregion
 

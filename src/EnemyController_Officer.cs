@@ -507,8 +507,8 @@ public class EnemyController_Officer : EnemyController
 		if (activeSpawner == null)
 		{
 			Debug.Log(_myTransform.name + " no spawner found! t: " + Time.time);
-			// stateMethod is left pointing at EnterState_Spawn, so the next call retries the
-			// spawner request.
+			// The enemy is inactive here, so Update cannot retry: the request is made again later.
+			Invoke("SetStateToSpawn", RespawnDelay);
 			return;
 		}
 		

@@ -523,6 +523,7 @@ public class EnemyController_Swat : EnemyController {
 		activeSpawner = EnemySpawnManager.Instance.RequestRespawn();
 		if (activeSpawner == null) {
 			Debug.Log(myTransform.name + " no spawner found! t: " + Time.time);
+			Invoke("SetStateToSpawn", RespawnDelay); return;
 		}
 		
 		myTransform.position = activeSpawner.transform.position;

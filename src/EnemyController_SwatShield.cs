@@ -662,6 +662,7 @@ public class EnemyController_SwatShield : EnemyController
 		if (activeSpawner == null)
 		{
 			Debug.Log(_myTransform.name + " no spawner found! t: " + Time.time);
+			Invoke("SetStateToSpawn", RespawnDelay); return;
 		}
 		
 		_myTransform.position = activeSpawner.transform.position;

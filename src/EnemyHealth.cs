@@ -260,6 +260,7 @@ public class EnemyHealth : MonoBehaviour
 		_scoreText.SetScore();
 
 		// Only enemies belonging to the active event advance its kill count.
+		if(EnemySpawnManager.Instance.activeEvent != null && EnemySpawnManager.Instance.activeEvent.enemyControllers != null)
 		foreach(EnemyController e in EnemySpawnManager.Instance.activeEvent.enemyControllers)
 		{
 			if(e.HealthScript == this)

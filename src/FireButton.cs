@@ -68,11 +68,6 @@ public class FireButton : MonoBehaviour
                 messageActive = false;
             } //end if
 
-            if ( messageActive )
-            {
-                playerManager.ActiveWeapon.Fire();
-            } //end if
-
         }//end if
 
         // Exposes the press state to other scripts.

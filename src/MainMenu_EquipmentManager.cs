@@ -55,6 +55,11 @@ public class MainMenu_EquipmentManager : MonoBehaviour
             if (item.ItemPrefab != null)
             {
                 item.UpgradeLevel = PlayerPrefs.GetInt(item.ItemPrefab.name + "_upgrade_level");
+                // The bought levels raise the stats again, as the upgrade popup raised them.
+                for (int level = 1; level <= item.UpgradeLevel && level < item.UpgradeLevels.Length; level++)
+                {
+                    for (int j = 0; j < item.StatsValues.Length; j++) { item.StatsValues[j] += item.UpgradeLevels[level].UpgradedStats[j]; }
+                }
                 if (item.Type == MainMenu_ShopItem.ItemType.Weapon)
                 {
                     item.SetUpgradeLevelTexture(item.UpgradeLevel);

@@ -238,17 +238,16 @@ public class MainMenu_UpgradePopup : MonoBehaviour, IPopupable
                 }
                 EnableButton(upgradeButtons[i], upgradeButtons[i].buttonUpgrade);
                 upgradeButtons[i].button.onClick += OnUpgrade;
-
-                for (int j = 0; j < ActiveItem.StatsValues.Length; j++)
-                {
-                    ActiveItem.StatsValues[j] += ActiveItem.UpgradeLevels[i+1].UpgradedStats[j];
-                    
-                }
             }
             else
             {
                 EnableButton(upgradeButtons[i], upgradeButtons[i].buttonLocked);
             }
+        }
+
+        for (int j = 0; j < ActiveItem.StatsValues.Length; j++)
+        {
+            ActiveItem.StatsValues[j] += ActiveItem.UpgradeLevels[ActiveItem.UpgradeLevel].UpgradedStats[j];
         }
 
         MainMenu_WeaponStats.Instance.SetStatBars(ActiveItem);

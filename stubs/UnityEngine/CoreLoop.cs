@@ -94,12 +94,13 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Log(e.InnerException); return null; }
         }
 
+        // As in Unity, invokes run on inactive objects too (PlayerHealth invokes EnterGameOver on the hidden player).
         static void RunInvokes()
         {
             foreach (var inv in invokes.ToArray())
             {
                 if (inv.owner.destroyed) { invokes.Remove(inv); continue; }
-                if (inv.due > Time.time + 1e-5f || !inv.owner.gameObject.activeInHierarchy || !invokes.Contains(inv)) continue;
+                if (inv.due > Time.time + 1e-5f || !invokes.Contains(inv)) continue;
                 if (inv.repeat > 0f) inv.due += inv.repeat; else invokes.Remove(inv);
                 inv.owner.Message(inv.method);
             }
@@ -164,6 +165,8 @@ namespace UnityEngine
             var go = obj as GameObject;
             if (go != null)
             {
+                // As in Unity, the whole hierarchy gets OnDisable before any of its components is destroyed.
+                if (go.activeInHierarchy) go.SetActive(false);
                 foreach (Transform child in go.transform) DestroyNow(child.gameObject);
                 bool active = go.activeInHierarchy;
                 foreach (var c in go.components.ToArray()) DestroyComponent(c, active);

@@ -17,4 +17,10 @@ public abstract class TestBase : IDisposable
     }
 
     public void Dispose() { EngineLoop.Reset(); }
+
+    /// <summary>A touch of finger 0 at screen pixels, as Input.SetTouches takes it.</summary>
+    protected static Touch NewTouch(float x, float y, TouchPhase phase)
+    {
+        return new Touch { fingerId = 0, position = new Vector2(x, y), phase = phase };
+    }
 }

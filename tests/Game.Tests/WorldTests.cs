@@ -1,0 +1,174 @@
+using UnityEngine;
+using Xunit;
+
+public class WorldTests : TestBase
+{
+    [Fact]
+    public void J30_WalkingIntoACoinScores_ThenItComesBackAfter10s()
+    {
+        var score = WorldParts.ScoreText();
+        var coins = WorldParts.Coins(1, new Vector3(0, 0, 3));
+        var player = PlayerParts.Player(Vector3.zero).GetComponent<CharacterController>();
+        EngineLoop.Run(0.2f);
+        var coin = coins.Coins[0];
+        Assert.Equal(new Vector3(0, 0, 3), coin.transform.position);
+        Assert.Equal(0, LevelStats.Score);
+
+        for (int i = 0; i < 6; i++) { player.Move(new Vector3(0, 0, 0.5f)); EngineLoop.Frame(); }
+        Assert.False(coin.gameObject.activeSelf);
+        Assert.Equal(1, LevelStats.Score);
+        Assert.Equal(1, LevelStats.Coins);
+        Assert.Equal("000001", score.gui.text);
+        Assert.True(coins.audio.isPlaying);
+
+        player.Move(new Vector3(0, 0, -3f));
+        EngineLoop.Run(9.8f);
+        Assert.False(coin.gameObject.activeSelf);
+        EngineLoop.Run(0.3f);
+        Assert.True(coin.gameObject.activeSelf);
+        Assert.Equal(1, LevelStats.Coins);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void J31_BarrelHitBelow50_BurnsDown_Explodes_Scores_AndComesBack()
+    {
+        WorldParts.SoundManager();
+        var score = WorldParts.ScoreText();
+        var barrels = WorldParts.Barrels(2, new Vector3(3, 0, 0), new Vector3(5, 0, 0));
+        LevelStats.ResetValues();
+        EngineLoop.Run(0.1f);
+        Barrel barrel = barrels.Barrels[0], other = barrels.Barrels[1];
+        var burn = barrel.BurnParticles;
+
+        barrel.AdjustCurrentHealth(-55);
+        Assert.Equal(45, barrel.curHealth);
+        Assert.True(barrel.audio.isPlaying);
+        EngineLoop.Frame();
+        Assert.True(burn.emit && barrel.BurnAudio.isPlaying);
+
+        float t = 0;
+        while (barrel.gameObject.activeSelf && t < 20) { EngineLoop.Frame(); t += 1 / 30f; }
+        Assert.InRange(t, 13f, 14.2f); // 1 health per 0.3 s from 45, then Kill after 0.4 s
+        Assert.True(barrel.Destroyed);
+        Assert.Equal(1, LevelStats.BarrelsDestroyed);
+        Assert.Equal(1, LevelStats.Score);
+        Assert.Equal("000001", score.gui.text);
+        Assert.NotNull(Object.FindObjectOfType<ExplosionSimple>());
+        EngineLoop.Run(0.2f);
+        Assert.InRange(other.curHealth, 1, 49); // the explosion 2 m away took about 68 and set it burning
+        Assert.True(other.BurnParticles.emit);
+
+        EngineLoop.Run(14.3f);
+        Assert.False(barrel.gameObject.activeSelf);
+        Assert.Equal(2, LevelStats.BarrelsDestroyed);
+        Assert.Null(Object.FindObjectOfType<ExplosionSimple>());
+        EngineLoop.Run(1f);
+        Assert.True(barrel.gameObject.activeSelf);
+        Assert.Equal(100, barrel.curHealth);
+        Assert.False(burn.emit || barrel.Destroyed);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void J32_BullseyeDestroyed_Scores_FallsApart_AndComesBack()
+    {
+        WorldParts.SoundManager();
+        var score = WorldParts.ScoreText();
+        var targets = WorldParts.Bullseyes(1, new Vector3(0, 1.5f, 6));
+        LevelStats.ResetValues();
+        EngineLoop.Run(0.1f);
+        var target = targets.Targets[0];
+
+        target.AdjustCurrentHealth(-40);
+        Assert.True(target.audio.isPlaying);
+        EngineLoop.Frame();
+        Assert.False(target.gameObject.activeSelf);
+        Assert.Equal(1, LevelStats.BullseyesDestroyed);
+        Assert.Equal(1, LevelStats.Score);
+        Assert.Equal("000001", score.gui.text);
+        var pieces = Object.FindObjectOfType<DestroyedBullseye>();
+        Assert.Equal(new Vector3(0, 1.5f, 6), pieces.transform.position);
+        EngineLoop.Frame();
+        Assert.True(pieces.Bodies[0].velocity.x < 0 && pieces.Bodies[1].velocity.x > 0);
+
+        EngineLoop.Run(3.1f);
+        Assert.Null(Object.FindObjectOfType<DestroyedBullseye>());
+        EngineLoop.Run(6.7f);
+        Assert.False(target.gameObject.activeSelf);
+        EngineLoop.Run(0.3f);
+        Assert.True(target.gameObject.activeSelf);
+        Assert.Equal(30, target.curHealth);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void J20_LoadingScreenHoldsPause_UntilFirstTouch_OrMouseUpOnDesktop()
+    {
+        var screen = WorldParts.LoadingScreen();
+        EngineLoop.Run(1f);
+        Assert.Equal(GameState.Pause, PlayerManager.State);
+        Assert.Equal(0f, Time.timeScale);
+        Input.SetTouches(NewTouch(100, 100, TouchPhase.Began));
+        EngineLoop.Frame();
+        Assert.Equal(GameState.Play, PlayerManager.State);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(screen == null);
+
+        EngineLoop.Reset();
+        SystemInfo.deviceType = DeviceType.Desktop;
+        screen = WorldParts.LoadingScreen();
+        Input.SetTouches(NewTouch(100, 100, TouchPhase.Began));
+        Input.SetMouseButton(0, true);
+        EngineLoop.Run(0.5f);
+        Assert.Equal(GameState.Pause, PlayerManager.State);
+        Input.SetMouseButton(0, false);
+        EngineLoop.Frame();
+        Assert.Equal(GameState.Play, PlayerManager.State);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void J44_LegacyGuiScalesAndShiftsFor1136x640_AndKeeps960x640()
+    {
+        foreach (int width in new[] { 1136, 960 })
+        {
+            EngineLoop.Reset();
+            Screen.SetResolution(width, 640, true);
+            float r = width / 960f, shift = width >= 1100 ? 88 : 0;
+            var text = Part.Activate(WorldParts.GuiText("Text", new Vector2(96, 64), true)).guiText;
+            var moved = Part.Activate(WorldParts.GuiTexture("Moved", new Rect(96, 64, 48, 32), false, true)).guiTexture;
+            var stretched = Part.Activate(WorldParts.GuiTexture("Stretched", new Rect(96, 64, 48, 32), true, false)).guiTexture;
+            Near(new Rect(96 * r + shift, 64, 0, 0), new Rect(text.pixelOffset.x, text.pixelOffset.y, 0, 0));
+            Near(new Rect(96 * r + shift, 64, 48 * r, 32 * r), moved.pixelInset);
+            Near(new Rect(96 * r, 64, 48 * r, 32), stretched.pixelInset);
+        }
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    static void Near(Rect e, Rect a)
+    {
+        Assert.Equal(new[] { e.x, e.y, e.width, e.height }, new[] { a.x, a.y, a.width, a.height }, (x, y) => System.Math.Abs(x - y) < 1e-3f);
+    }
+
+    [Fact]
+    public void J16_LoadLevelButton_TouchBeganOnItLoadsItsLevelAndTints_ElsewhereNot()
+    {
+        var button = WorldParts.LoadLevelButton(Levels.Menu, new Rect(100, 100, 200, 80));
+        var original = button.GUI.color;
+        EngineLoop.Frame();
+        Input.SetTouches(NewTouch(50, 50, TouchPhase.Began));
+        EngineLoop.Frame();
+        Input.SetTouches(NewTouch(50, 50, TouchPhase.Ended));
+        EngineLoop.Frame();
+        Assert.Equal(Levels.Boot, Application.loadedLevel);
+        Assert.Equal(original, button.GUI.color);
+
+        Input.SetTouches(NewTouch(150, 120, TouchPhase.Began));
+        EngineLoop.Frame();
+        Assert.Equal(Levels.Menu, Application.loadedLevel);
+        Assert.Equal(button.DownColor, button.GUI.color);
+        Assert.Empty(EngineLoop.Errors);
+    }
+}
