@@ -105,6 +105,7 @@ public class WorldTests : TestBase
     [Fact]
     public void J20_LoadingScreenHoldsPause_UntilFirstTouch_OrMouseUpOnDesktop()
     {
+        PlayerParts.Player(Vector3.zero);
         var screen = WorldParts.LoadingScreen();
         EngineLoop.Run(1f);
         Assert.Equal(GameState.Pause, PlayerManager.State);
@@ -117,10 +118,12 @@ public class WorldTests : TestBase
 
         EngineLoop.Reset();
         SystemInfo.deviceType = DeviceType.Desktop;
+        PlayerParts.Player(Vector3.zero);
         screen = WorldParts.LoadingScreen();
         Input.SetTouches(NewTouch(100, 100, TouchPhase.Began));
-        Input.SetMouseButton(0, true);
         EngineLoop.Run(0.5f);
+        Input.SetMouseButton(0, true);
+        EngineLoop.Frame();
         Assert.Equal(GameState.Pause, PlayerManager.State);
         Input.SetMouseButton(0, false);
         EngineLoop.Frame();
