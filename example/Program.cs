@@ -24,7 +24,10 @@ public static class Program
             if (Application.loadedLevel != level) EngineLoop.Frame(); // the new level's first frame: its Start
             Console.WriteLine(answer ?? Status());
         }
-        PlayerPrefs.Save(); // as the Unity player does on quit
+        // As the Unity player does on quit: OnApplicationQuit to every object, then PlayerPrefs saved.
+        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+            go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
+        PlayerPrefs.Save();
         if (EngineLoop.Errors.Count == 0) return 0;
         Console.Error.WriteLine(EngineLoop.Errors.Count + " script error(s); first: " + EngineLoop.Errors[0].Message);
         return 1;

@@ -147,7 +147,7 @@ public class Barrel : MonoBehaviour {
 		gameObject.SetActive(false);
 
 		LevelStats.BarrelsDestroyed += 1;
-		LevelStats.Score += 1;
+		LevelStats.Score += PointsForKillingMe;
 		_scoreText.SetScore();
 
 		// Frees the spawner before respawn so the barrel can come back at its old spot or another.

@@ -52,8 +52,8 @@ public class WorldTests : TestBase
         Assert.InRange(t, 13f, 14.2f); // 1 health per 0.3 s from 45, then Kill after 0.4 s
         Assert.True(barrel.Destroyed);
         Assert.Equal(1, LevelStats.BarrelsDestroyed);
-        Assert.Equal(1, LevelStats.Score);
-        Assert.Equal("000001", score.gui.text);
+        Assert.Equal(barrel.PointsForKillingMe, LevelStats.Score);
+        Assert.Equal("000005", score.gui.text);
         Assert.NotNull(Object.FindObjectOfType<ExplosionSimple>());
         EngineLoop.Run(0.2f);
         Assert.InRange(other.curHealth, 1, 49); // the explosion 2 m away took about 68 and set it burning
