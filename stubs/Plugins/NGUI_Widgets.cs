@@ -1,4 +1,4 @@
-// Stand-in for the NGUI 2.x UI library's widgets, button, root, event listener and UI camera taps: the members the game calls, no drawing.
+// Stand-in for the NGUI 2.x UI library's widgets, button, root and event listener: the members the game calls, no drawing.
 using UnityEngine;
 
 // Base of the drawn widgets: its color (alpha in color.a) is what TweenAlpha fades.

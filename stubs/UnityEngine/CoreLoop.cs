@@ -207,7 +207,7 @@ namespace UnityEngine
         {
             int level = pendingLevel;
             pendingLevel = -1;
-            foreach (var go in Objects.ToArray()) if (go && go.transform.parent == null) DestroyNow(go);
+            foreach (var go in Objects.ToArray()) if (go && go.transform.parent == null && !go.keptOnLoad) DestroyNow(go);
             destroyQueue.Clear();
             Application.loadedLevel = level;
             Time.levelLoadTime = Time.time;

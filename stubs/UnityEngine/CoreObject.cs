@@ -41,7 +41,11 @@ namespace UnityEngine
             if (Alive(obj)) EngineLoop.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
         }
         public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object obj) { }
+        public static void DontDestroyOnLoad(Object obj)
+        {
+            var go = obj is Component ? ((Component)obj).gameObject : obj as GameObject;
+            if (go != null) go.transform.root.gameObject.keptOnLoad = true;
+        }
 
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -70,6 +74,7 @@ namespace UnityEngine
         bool _activeSelf = true;
         public string tag = "Untagged";
         public int layer;
+        internal bool keptOnLoad;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components) : this(name, true)
