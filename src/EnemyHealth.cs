@@ -186,6 +186,7 @@ public class EnemyHealth : MonoBehaviour
 		if(amount < 0)
 		{
 			if(!IsHit) { IsHit = true; }
+			HUD_Hitmarker.Instance.ShowHitmarker();
 			
 			if(Headshot)
 			{

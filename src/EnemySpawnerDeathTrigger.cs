@@ -16,7 +16,7 @@ public class EnemySpawnerDeathTrigger : MonoBehaviour
         if(!other.CompareTag("Enemy"))
             return;
 
-        foreach(IEnemy enemy in EnemyManager.Instance.EnemyList)
+        foreach(IEnemy enemy in EnemyManager.Instance.EnemyList.ToArray())
         {
             // Matches on the enemy's root GameObject, so a collider on a child object of the enemy
             // does not count.

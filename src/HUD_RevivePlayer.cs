@@ -160,7 +160,7 @@ public class HUD_RevivePlayer : MonoBehaviour
 
         // Enemies that are alive and past spawning are healed to full during a boss event and
         // killed otherwise.
-        foreach (IEnemy enemyscript in EnemyManager.Instance.EnemyList)
+        foreach (IEnemy enemyscript in EnemyManager.Instance.EnemyList.ToArray())
         {
             if (enemyscript.HealthScript.CurHealth > 0 && enemyscript.ControllerScript.State != EnemyController.EnemyState.Spawn)
             {

@@ -9,7 +9,7 @@ public class KillEnemiesCollider : MonoBehaviour
 
         // Null entries are skipped here, and the match is made against the collider on the enemy's
         // root object.
-        foreach (IEnemy enemy in EnemyManager.Instance.EnemyList)
+        foreach (IEnemy enemy in EnemyManager.Instance.EnemyList.ToArray())
         {
             if (enemy == null)
                 continue;

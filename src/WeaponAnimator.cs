@@ -50,6 +50,7 @@ public class WeaponAnimator : MonoBehaviour
         if (!weaponSelection)
             weaponSelection = GameObject.FindWithTag("Player").GetComponent<WeaponSelection>();
 		
+		shootAnimationName = NormalFireAnimation;
 		// Aim toggles arrive through this event, besides the per-frame checks in Update.
 		ControllerScript.OnAimButtonEvent += AimMode;
 	}

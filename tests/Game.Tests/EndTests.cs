@@ -49,7 +49,13 @@ public class EndTests : TestBase
     {
         PlayerPrefs.SetInt("revive_equiped", 1);
         PlayerPrefs.SetInt("total_score", 500);
-        var player = PlayLevel();
+        // A wave of two out of their spawners when the player first dies: the first revive kills both, ending the wave.
+        foreach (var x in new[] { -5f, 5f }) EnemyParts.Spawner(new Vector3(x, 0f, 40f), new Vector3(x, 0f, 37f));
+        var melee = EnemyParts.Prefab("Melee");
+        var player = PlayLevel(EnemyParts.Ranks(0, 100, new[] { EnemyParts.Wave("Wave", 2, melee, melee) }, EnemyParts.Wave("Boss", 1)));
+        EngineLoop.Run(10f);
+        var wave = EnemySpawnManager.Instance.activeEvent;
+        Assert.All(wave.enemyControllers, e => Assert.True(e.gameObject.activeSelf && e.State != EnemyController.EnemyState.Spawn));
         var health = PlayerHealth.Instance;
         var revive = Object.FindObjectOfType<HUD_RevivePlayer>();
         var joystick = HudParts.Get<Joystick>("Joystick").gameObject;
@@ -76,6 +82,7 @@ public class EndTests : TestBase
             Assert.False(health.deathCamera.camera.enabled);
             Assert.True(joystick.activeSelf);
             Assert.False(revive.Background.enabled);
+            Assert.True(wave.Completed);
             EngineLoop.Frame();
         }
         Assert.Equal(300, PlayerPrefs.GetInt("total_score"));
@@ -216,11 +223,11 @@ public class EndTests : TestBase
     }
 
     /// <summary>The play level's player, HUD, enemy registry and what kills report to, then this area's parts.</summary>
-    static GameObject PlayLevel()
+    static GameObject PlayLevel(params EnemySpawnManager.RankedSpawnEvent[] waves)
     {
         var player = PlayerParts.Player(Vector3.zero);
         EnemyParts.KillFeedback();
-        EnemyParts.EnemyManager();
+        EnemyParts.EnemyManager(waves.Length > 0 ? waves : null, EnemyParts.WaveBanner("WaveMessage"), EnemyParts.WaveBanner("BossWaveMessage"));
         EndParts.AddToPlayLevel();
         EngineLoop.Run(0.5f);
         return player;

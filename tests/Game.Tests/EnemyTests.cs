@@ -100,22 +100,30 @@ public class EnemyTests : TestBase
     }
 
     [Fact]
-    public void J41_EnemiesWalkingIntoKillZonesDie()
+    public void J41_EnemiesWalkingIntoKillZonesDie_AlsoWhenAZoneKillEndsTheWave()
     {
-        // Three spawners (x -10, 0, 10): their enemies cross z = 10 at x about -6, 0 and 6 on the way to the player.
-        Scene(Vector3.zero, -10f, 0f, 10f);
+        // Three spawners (x -10, 0, 10): a wave's three enemies cross z = 10 at x about -6, 0 and 6 on the way to the
+        // player. The third zone kill ends the wave, which clears the enemy list the zone walks; the boss wave's
+        // enemy after it dies in a zone too.
+        player = PlayerParts.Player(Vector3.zero);
+        foreach (var x in new[] { -10f, 0f, 10f }) EnemyParts.Spawner(new Vector3(x, 0f, 20f), new Vector3(x, 0f, 17f));
+        var melee = EnemyParts.Prefab("Melee");
+        var waves = new[] { EnemyParts.Ranks(0, 100, new[] { EnemyParts.Wave("Wave", 3, melee, melee, melee) }, EnemyParts.Wave("Boss", 1, melee)) };
+        EnemyParts.EnemyManager(waves, EnemyParts.WaveBanner("WaveMessage"), EnemyParts.WaveBanner("BossWaveMessage"));
+        EnemyParts.KillFeedback();
         int killed = LevelStats.EnemiesKilled;
         var zones = new[] { "KillEnemiesCollider", "KillEnemiesColliderFoReal", "EnemySpawnerDeathTrigger" };
         for (int i = 0; i < 3; i++) EnemyParts.KillZone(zones[i], new Vector3(i * 6f - 6f, 1f, 10f), new Vector3(4f, 2f, 1f));
-        var enemies = Enumerable.Range(0, 3).Select(i => Spawn("Melee")).ToArray();
-        EngineLoop.Run(5.5f);
-        foreach (var e in enemies) e.CanRespawn = false;
-        Assert.All(enemies, e => Assert.True(e.gameObject.activeSelf));
-        EngineLoop.Run(5f);
-        Assert.All(enemies, e => Assert.False(e.gameObject.activeSelf));
+        EngineLoop.Run(3.5f);
+        var wave = EnemySpawnManager.Instance.activeEvent;
+        Assert.True(Until(() => wave.enemyControllers != null && wave.enemyControllers.Count(e => e.gameObject.activeSelf && e.State != State.Spawn) == 3, 10f));
+        var ragdolls = wave.enemyControllers.Select(e => e.HealthScript.Ragdoll).ToArray();
+        Assert.True(Until(() => wave.Completed, 10f));
         Assert.Equal(killed + 3, LevelStats.EnemiesKilled);
-        var deathX = enemies.Select(e => Mathf.Round(e.transform.position.x / 6f)).OrderBy(x => x);
+        var deathX = ragdolls.Select(r => Mathf.Round(r.transform.position.x / 6f)).OrderBy(x => x);
         Assert.Equal(new[] { -1f, 0f, 1f }, deathX);
+        Assert.True(Until(() => LevelStats.EnemiesKilled == killed + 4, 15f));
+        Assert.StartsWith("Boss", EnemySpawnManager.Instance.activeEvent.name);
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -176,9 +184,10 @@ public class EnemyTests : TestBase
         Assert.True(swat.gameObject.activeSelf && shield.gameObject.activeSelf);
         var hitSound = Audio_Hitmarker.Instance.audio;
 
-        // A hit: health, the hitmarker (0.2 s) or the headshot sound (1 s).
+        // A hit: health, the HUD's hit marker, the hitmarker sound (0.2 s) or the headshot sound (1 s).
         swat.AdjustCurrentHealth(-10);
         Assert.Equal(90, swat.CurHealth);
+        Assert.True(HudParts.Get<GUITexture>("Hitmarker").enabled);
         Assert.True(hitSound.isPlaying);
         EngineLoop.Run(0.5f);
         Assert.False(hitSound.isPlaying);
