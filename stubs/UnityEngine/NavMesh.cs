@@ -28,6 +28,7 @@ namespace UnityEngine
     // Each frame (EngineTick) an enabled agent with a destination walks on the horizontal plane straight towards
     // it at speed (moving the transform if updatePosition), stops within stoppingDistance, and turns at once to
     // face its way (if updateRotation). Stop() halts it until the next SetDestination; disabling it drops its path.
+    // What it moves stays on the ground below it (a collider's top, or y = 0 where there is none), as on a mesh.
     public class NavMeshAgent : Behaviour
     {
         bool hasPath, stopped;
@@ -53,7 +54,13 @@ namespace UnityEngine
 
         public void Move(Vector3 offset)
         {
-            if (isActiveAndEnabled && updatePosition) transform.position += offset;
+            if (isActiveAndEnabled && updatePosition) Place(transform.position + offset);
+        }
+
+        void Place(Vector3 p)
+        {
+            p.y = Physics.GroundBelow(new Vector3(p.x, MathF.Max(p.y, transform.position.y) + 0.3f, p.z), transform.root);
+            transform.position = p;
         }
 
         static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0f, v.z); }
@@ -68,7 +75,7 @@ namespace UnityEngine
             Vector3 dir = to / dist;
             float step = MathF.Min(speed * dt, dist - stoppingDistance);
             velocity = dir * (step / dt);
-            if (updatePosition) transform.position += dir * step;
+            if (updatePosition) Place(transform.position + dir * step);
             if (updateRotation) transform.rotation = Quaternion.LookRotation(dir);
         }
     }

@@ -173,26 +173,38 @@ public class WeaponTests : TestBase
     }
 
     [Fact]
-    public void J28_HandbagSwingsByItselfAtEnemyInReach_ThenBackToGun()
+    public void J28_HandbagSwingsByItselfAtEnemyInReach_KnocksItBack_ThenBackToGun()
     {
+        // An Officer out of its spawner, and the player walked up to it before its gun has fired.
+        EnemyParts.Spawner(new Vector3(0f, 0f, 20f), new Vector3(0f, 0f, 17f));
         Level("Weapon_Pistol");
-        EngineLoop.Run(1f);
+        var officer = EnemyParts.Enemy("Officer", new Vector3(0f, 0f, 60f)).GetComponent<EnemyController>();
+        officer.CanRespawn = true;
+        officer.Spawn();
+        EngineLoop.Run(6f);
         var manager = player.GetComponent<PlayerManager>();
         var pistol = manager.ActiveWeapon;
-        Hold(0.1f); // the gun has been firing (its animator knows its fire clip) when an enemy comes in reach
-        var enemy = Target(new Vector3(0f, 0f, 1.5f));
+        player.transform.position = officer.transform.position - new Vector3(0f, 0f, 1.2f);
         var fire = HudParts.Get<Transform>("FireButton").gameObject;
         fire.SendMessage("OnPress", true);
         EngineLoop.Frame();
         EngineLoop.Frame();
         Assert.IsType<Weapon_Melee>(manager.ActiveWeapon);
-        int before = enemy.CurHealth;
-        EngineLoop.Run(0.55f);
-        Assert.True(enemy.CurHealth < before);
-        Assert.True(enemy.GetComponent<EnemyController>().MeleeHit);
+
+        // The swing damages it and knocks it into the air; when the hit is over its agent has it on the ground again,
+        // coming back to the player.
+        int before = officer.HealthScript.CurHealth;
+        float highest = 0f;
+        for (int i = 0; i < 60; i++) { EngineLoop.Frame(); highest = Mathf.Max(highest, officer.transform.position.y); }
+        Assert.True(officer.HealthScript.CurHealth < before);
+        Assert.True(highest > 2f);
         fire.SendMessage("OnPress", false);
-        EngineLoop.Run(0.5f);
+        EngineLoop.Run(1f);
         Assert.Same(pistol, manager.ActiveWeapon);
+        Assert.Equal(0f, officer.transform.position.y, 3);
+        float away = Vector3.Distance(officer.transform.position, player.transform.position);
+        EngineLoop.Run(1f);
+        Assert.True(Vector3.Distance(officer.transform.position, player.transform.position) < away - 1f);
         Assert.Empty(EngineLoop.Errors);
     }
 
