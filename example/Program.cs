@@ -1,19 +1,23 @@
 // The start: a console host that does the Unity player's part for the game (loads its levels, runs the frame
 // loop, turns typed lines into the phone's input) and no more. One status line follows each input line; the
-// exit code is 1 when the game's scripts threw.
+// exit code is 1 when the game's scripts threw. Optional arguments: the phone's screen width and height (960 640).
 using System;
 using System.Globalization;
+using System.Linq;
+using System.Text;
 using UnityEngine;
 
 public static class Program
 {
-    const string Usage = "usage: tap|hold|release <ControlName> | touch <x> <y> | swipe <x1> <y1> <x2> <y2> | stick <dx> <dy> | stick off | wait <seconds>";
+    const string Usage = "usage: tap|hold|release <ControlName> | touch <x> <y> | swipe <x1> <y1> <x2> <y2> | stick <dx> <dy> | stick off | wait <seconds> | apppause | show <ObjectName>";
     const int StickFinger = 0, TouchFinger = 1;
     static Touch? stick;
 
     public static int Main(string[] args)
     {
         EngineLoop.Reset();
+        if (args.Length == 2 && int.TryParse(args[0], out int width) && int.TryParse(args[1], out int height))
+            Screen.SetResolution(width, height, true);
         EngineLoop.LevelLoader = Levels.Load;
         Levels.Load(Levels.Boot);
         string line;
@@ -21,16 +25,43 @@ public static class Program
         {
             int level = Application.loadedLevel;
             string answer = Command(line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
-            if (Application.loadedLevel != level) EngineLoop.Frame(); // the new level's first frame: its Start
+            while (Application.loadedLevel != level) // the new level's first frame: its Start (a loading level loads on)
+            {
+                level = Application.loadedLevel;
+                EngineLoop.Frame();
+            }
             Console.WriteLine(answer ?? Status());
         }
-        // As the Unity player does on quit: OnApplicationQuit to every object, then PlayerPrefs saved.
-        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
-            go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
-        PlayerPrefs.Save();
+        Quit();
         if (EngineLoop.Errors.Count == 0) return 0;
         Console.Error.WriteLine(EngineLoop.Errors.Count + " script error(s); first: " + EngineLoop.Errors[0].Message);
         return 1;
+    }
+
+    /// <summary>As the Unity player does on quit: OnApplicationQuit to every object, then every object destroyed
+    /// (OnDisable, OnDestroy), then PlayerPrefs saved.</summary>
+    public static void Quit()
+    {
+        Send("OnApplicationQuit", null);
+        foreach (GameObject go in EngineLoop.Objects.ToArray())
+            if (go && go.transform.parent == null) UnityEngine.Object.DestroyImmediate(go);
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>As the phone's player does when the app goes to the background and comes back: OnApplicationPause(true),
+    /// a frame, then OnApplicationPause(false), to every object.</summary>
+    public static void AppPause()
+    {
+        Send("OnApplicationPause", true);
+        EngineLoop.Frame();
+        Send("OnApplicationPause", false);
+        EngineLoop.Frame();
+    }
+
+    static void Send(string message, object value)
+    {
+        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+            if (go) go.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>Runs one input line; returns a line to print instead of the status, or null.</summary>
@@ -50,6 +81,11 @@ public static class Program
                 else if (!control.GetComponent<UIButton>() || control.GetComponent<UIButton>().isEnabled)
                     control.SendMessage("OnPress", w[0] == "hold", SendMessageOptions.DontRequireReceiver);
                 EngineLoop.Frame();
+                return null;
+            case "show/1":
+                return Show(w[1]);
+            case "apppause/0":
+                AppPause();
                 return null;
             case "wait/1":
                 if (!(n[1] >= 0)) break;
@@ -84,6 +120,27 @@ public static class Program
                 return null;
         }
         return Usage;
+    }
+
+    /// <summary>What the screen would show of an object (the active one of that name, else the last one): whether it is
+    /// active, where it is, its game scripts, and its texts, sprites, legacy GUI rects, playing clips and health.</summary>
+    static string Show(string name)
+    {
+        var go = GameObject.Find(name) ?? EngineLoop.Objects.LastOrDefault(g => g && g.name == name);
+        if (go == null) return "no object named " + name;
+        var s = new StringBuilder(name + (go.activeInHierarchy ? " active" : " inactive") + " at " + go.transform.position);
+        foreach (var c in go.components)
+        {
+            if (c is MonoBehaviour && c.GetType().Assembly == typeof(PlayerManager).Assembly) s.Append(" | " + c.GetType().Name);
+            if (c is UILabel) s.Append(" | label \"" + ((UILabel)c).text + "\"");
+            if (c is UISprite) s.Append(" | sprite " + (((UISprite)c).enabled ? "shown" : "hidden"));
+            if (c is GUITexture) s.Append(" | texture " + (((GUITexture)c).enabled ? "shown " : "hidden ") + ((GUITexture)c).pixelInset);
+            if (c is GUIText) s.Append(" | text " + (((GUIText)c).enabled ? "shown " : "hidden ") + ((GUIText)c).pixelOffset);
+            if (c is Animation) s.Append(" | playing " + string.Join(" ", ((Animation)c).states.Values.Where(a => a.enabled).Select(a => a.name)));
+            if (c is EnemyHealth) s.Append(" | health " + ((EnemyHealth)c).CurHealth);
+            if (c is TargetHealth) s.Append(" | health " + ((TargetHealth)c).curHealth.ToString("0.0", CultureInfo.InvariantCulture));
+        }
+        return s.ToString();
     }
 
     static Touch Finger(int id, Vector2 position, TouchPhase phase, Vector2 delta = default(Vector2))

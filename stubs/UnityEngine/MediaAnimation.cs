@@ -42,7 +42,7 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         public AnimationClip clip;
-        Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+        internal Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
         public AnimationState this[string name]
         {
