@@ -1,9 +1,10 @@
-// The levels of the game's build, made in code (scenes are not written): 0 boot, 1 menu, 2 tutorial, 3 play level.
+// The levels of the game's build, made in code (scenes are not written): 0 boot, 1 menu, 2 tutorial, 3 play level,
+// 4 loading level (it loads the next one), 5 the second play level.
 using UnityEngine;
 
 public static class Levels
 {
-    public const int Boot = 0, Menu = 1, Tutorial = 2, Play = 3;
+    public const int Boot = 0, Menu = 1, Tutorial = 2, Play = 3, Loading = 4, Play2 = 5;
 
     public static void Load(int level)
     {
@@ -14,9 +15,10 @@ public static class Levels
                 break;
             case Menu: MenuParts.BuildMenuLevel(); break;
             case Tutorial: EndParts.BuildTutorialLevel(); break;
+            case Loading: Part.Activate(Part.Add<LoadNextScene>(Part.New("LoadNextScene")).gameObject); break;
             default:
                 PlayerParts.AddToPlayLevel();
-                EnemyParts.AddToPlayLevel();
+                EnemyParts.AddToPlayLevel(level == Play2);
                 EndParts.AddToPlayLevel();
                 WorldParts.AddToPlayLevel();
                 break;

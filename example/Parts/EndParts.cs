@@ -178,9 +178,9 @@ public static class EndParts
         var root = Part.New("PauseMenu");
         Part.Add<DailyGoalManager>(root, m => m.Goals = new[]
         {
-            Goal(DailyGoalManager.Counter.EnemiesKilled, 50),
-            Goal(DailyGoalManager.Counter.EnemiesKilledWithHeadshots, 10),
-            Goal(DailyGoalManager.Counter.BarrelsDestroyed, 5)
+            Goal(DailyGoalManager.Counter.EnemiesKilled, 10),
+            Goal(DailyGoalManager.Counter.EnemiesKilledWithHeadshots, 2),
+            Goal(DailyGoalManager.Counter.BarrelsDestroyed, 1)
         });
         var open = HudParts.Button("PauseButton", HudParts.Hud());
         open.AddComponent<AudioSource>().clip = new AudioClip { name = "pause" };

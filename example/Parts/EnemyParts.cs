@@ -402,9 +402,33 @@ public static class EnemyParts
         return go;
     }
 
-    /// <summary>The play level's enemies: spawners with doors, the ranked waves and boss waves with their banners,
-    /// snipers on the roofs, the objective with its cutscene, and the kill zones.</summary>
-    public static void AddToPlayLevel()
+    /// <summary>A boss of a boss wave: an enemy prefab that drops ammo packs as its health goes down.</summary>
+    public static GameObject Boss(string kind)
+    {
+        var go = Prefab(kind);
+        go.name = "Boss_" + kind;
+        Part.Add<Enemy_BossAmmoSpawner>(go);
+        return go;
+    }
+
+    /// <summary>The defended target of level 5: its mesh reddens while enemies stand within its radius, and its legacy
+    /// health bar (laid out for the screen size) shrinks; at zero it loads level 0.</summary>
+    public static TargetHealth Target(Vector3 position)
+    {
+        var bar = WorldParts.GuiTexture("TargetHealthBar", new Rect(380, 590, 200, 20), true, false);
+        var go = Part.New("TargetHealth");
+        go.transform.position = position;
+        var mesh = Part.Add<MeshRenderer>(Part.New("TargetMesh", go));
+        var target = Part.Add<TargetHealth>(go, t => { t.TargetMesh = mesh; t.HealthBar = bar.guiTexture; t.EnemyLayers = EnemyMask; });
+        Part.Activate(bar);
+        Part.Activate(go);
+        return target;
+    }
+
+    /// <summary>The play level's enemies: spawners with doors, the ranked waves (one Swat with a rocket launcher) and
+    /// boss waves (their bosses drop ammo) with their banners, snipers on the roofs, the objective with its cutscene
+    /// (level 3's in the second play level, which also has the defended target), and the kill zones.</summary>
+    public static void AddToPlayLevel(bool secondLevel = false)
     {
         KillFeedback();
         for (int i = 0; i < 4; i++)
@@ -416,16 +440,21 @@ public static class EnemyParts
         var swat = Prefab("Swat");
         var officer = Prefab("Officer");
         var shield = Prefab("SwatShield");
+        var rpg = Prefab("Swat", "RPG");
+        rpg.name = "Enemy_SwatRPG";
+        var bossShield = Boss("SwatShield");
+        var bossMelee = Boss("Melee");
         var waves = new[]
         {
-            Ranks(0, 2, new[] { Wave("Wave_Melee", 6, melee, melee, melee), Wave("Wave_Swat", 6, swat, swat, officer) },
-                Wave("Boss_Shield", 8, shield, shield, swat, officer)),
+            Ranks(0, 2, new[] { Wave("Wave_Melee", 6, melee, melee, melee), Wave("Wave_Swat", 6, swat, rpg, officer) },
+                Wave("Boss_Shield", 8, bossShield, bossShield, swat, officer)),
             Ranks(3, 100, new[] { Wave("Wave_Mixed", 10, melee, swat, officer, shield), Wave("Wave_Swat", 10, swat, swat, swat, officer) },
-                Wave("Boss_Shield", 12, shield, shield, shield, swat), Wave("Boss_Melee", 12, melee, melee, melee, officer)),
+                Wave("Boss_Shield", 12, bossShield, bossShield, bossShield, swat), Wave("Boss_Melee", 12, bossMelee, bossMelee, bossMelee, officer)),
         };
         EnemyManager(waves, WaveBanner("WaveMessage"), WaveBanner("BossWaveMessage"));
         Snipers(new Vector3(-15f, 8f, 25f), new Vector3(15f, 8f, 25f));
-        FailCutscene(Objective(new Vector3(0f, 0f, 12f), true));
+        FailCutscene(Objective(new Vector3(0f, 0f, 12f), true), secondLevel);
+        if (secondLevel) Target(new Vector3(0f, 0f, 0f));
         KillZone("KillEnemiesCollider", new Vector3(0f, -5f, 0f), new Vector3(100f, 2f, 100f));
         KillZone("EnemySpawnerDeathTrigger", new Vector3(-24f, 0f, -24f), new Vector3(4f, 4f, 4f));
         KillZone("KillEnemiesColliderFoReal", new Vector3(30f, 1f, 0f), new Vector3(2f, 2f, 10f));

@@ -29,7 +29,9 @@ public static class HudParts
 
         var hit = Part.New("HitIndicator", hud);
         Part.Add<HUD_HitIndicator>(hit, h => { h.Left = Fader("Left", hit); h.Right = Fader("Right", hit); h.Bottom = Fader("Bottom", hit); });
-        Part.Add<HUD_Hitmarker>(Part.Add<GUITexture>(Part.New("Hitmarker", hud), t => { t.enabled = false; }).gameObject);
+        var marker = WorldParts.GuiTexture("Hitmarker", new Rect(464, 304, 32, 32), false, false, hud);
+        marker.guiTexture.enabled = false;
+        Part.Add<HUD_Hitmarker>(marker);
 
         if (GameObject.FindWithTag("Player")) Part.Activate(hud);
         return hud;

@@ -17,6 +17,8 @@ public static class MenuParts
     public static readonly string[] Armors = { "Armor_Vest", "Armor_Heavy" };
     public static readonly int[] ArmorPrices = { 0, 5000 };
     public const int UpgradeSteps = 4, SlotCount = 3, RevivePrice = 1000;
+    /// <summary>The level screen's GUITexture button, in pixels of 960 x 640.</summary>
+    public static readonly Rect LoadLevelButtonInset = new Rect(380, 120, 200, 80);
 
     public static void BuildMenuLevel()
     {
@@ -60,6 +62,7 @@ public static class MenuParts
         manager.GetComponent<MainMenu_DisableOnPopup>().popupObjects = new[] { info.gameObject, upgrade.gameObject, slotPopup.gameObject, money.gameObject, settings.gameObject };
         Part.Activate(root);
         EndParts.DailyGoalMenu();
+        PlayerParts.Dancer(new Vector3(2f, 0f, 3f));
     }
 
     static MainMenu_Screen MenuScreen(MainMenu_Manager.MenuState state, GameObject element)
@@ -133,12 +136,15 @@ public static class MenuParts
         return go;
     }
 
-    /// <summary>The level select screen: the play level, the tutorial again, and back.</summary>
+    /// <summary>The level select screen: the play level, the second play level (through the loading level), the
+    /// tutorial again, back, and a legacy GUITexture button to the play level.</summary>
     public static GameObject AddLevelScreen(GameObject root)
     {
         var go = Part.New("LevelScreen", root);
         AddLevelButton(go, "Level_Play", Levels.Play);
+        AddLevelButton(go, "Level_Play2", Levels.Loading);
         AddLevelButton(go, "Level_Tutorial", Levels.Tutorial);
+        WorldParts.LoadLevelButton(Levels.Play, LoadLevelButtonInset, go);
         StateButton("LevelBack", go, MainMenu_Manager.MenuState.Main);
         return go;
     }
@@ -358,8 +364,9 @@ public static class MenuParts
     public static MainMenu_AboutUs AddAboutUs(GameObject root, MainMenu_Button open)
     {
         var go = Part.New("AboutUs", root);
-        var picture = Part.Add<GUITexture>(Part.New("AboutPicture", go));
-        var text = Part.Add<GUIText>(Part.New("AboutText", go), t => t.text = "Made by a small team. Thanks for playing!");
+        var picture = WorldParts.GuiTexture("AboutPicture", new Rect(330, 260, 300, 200), false, true, go).guiTexture;
+        var text = WorldParts.GuiText("AboutText", new Vector2(300, 200), true, go).guiText;
+        text.text = "Made by a small team. Thanks for playing!";
         var close = Button("AboutClose", go);
         return Part.Add<MainMenu_AboutUs>(go, a => { a.button = open; a.closeButton = close; a.Textures = new[] { picture }; a.Texts = new[] { text }; });
     }

@@ -116,33 +116,35 @@ public static class WorldParts
         return m;
     }
 
-    /// <summary>A GUITexture laid out for 960 x 640 (scaled to the screen, shifted on wide screens); not yet active.</summary>
-    public static GameObject GuiTexture(string name, Rect inset, bool calculateScale, bool moveOnWide)
+    /// <summary>A GUITexture laid out for 960 x 640 (scaled to the screen, shifted on wide screens); not yet active
+    /// without a parent.</summary>
+    public static GameObject GuiTexture(string name, Rect inset, bool calculateScale, bool moveOnWide, GameObject parent = null)
     {
-        var go = Part.New(name);
+        var go = Part.New(name, parent);
         Part.Add<GUITexture>(go, t => t.pixelInset = inset);
         Part.Add<CalculateGUITextureInset>(go, c => c.CalculateScale = calculateScale);
         if (moveOnWide) Part.Add<MoveGUITextureBy>(go);
         return go;
     }
 
-    /// <summary>A GUIText laid out for 960 x 640 (offset scaled to the screen, shifted on wide screens); not yet active.</summary>
-    public static GameObject GuiText(string name, Vector2 offset, bool moveOnWide)
+    /// <summary>A GUIText laid out for 960 x 640 (offset scaled to the screen, shifted on wide screens); not yet active
+    /// without a parent.</summary>
+    public static GameObject GuiText(string name, Vector2 offset, bool moveOnWide, GameObject parent = null)
     {
-        var go = Part.New(name);
+        var go = Part.New(name, parent);
         Part.Add<GUIText>(go, t => t.pixelOffset = offset);
         Part.Add<CalculateGUITextOffset>(go);
         if (moveOnWide) Part.Add<MoveGUITextBy>(go);
         return go;
     }
 
-    /// <summary>A legacy GUITexture button that loads a level when a touch begins on it (a click on a desktop).</summary>
-    public static LoadLevelButton LoadLevelButton(int level, Rect inset)
+    /// <summary>A legacy GUITexture button laid out for 960 x 640 that loads a level when a touch begins on it (a click
+    /// on a desktop); awake at once without a parent.</summary>
+    public static LoadLevelButton LoadLevelButton(int level, Rect inset, GameObject parent = null)
     {
-        var go = Part.New("LoadLevelButton");
-        Part.Add<GUITexture>(go, t => t.pixelInset = inset);
+        var go = GuiTexture("LoadLevelButton", inset, false, true, parent);
         var b = Part.Add<LoadLevelButton>(go, l => { l.LevelToLoad = level; l.DownColor = new Color(0.3f, 0.3f, 0.3f, 0.5f); });
-        Part.Activate(go);
+        if (parent == null) Part.Activate(go);
         return b;
     }
 
