@@ -162,7 +162,7 @@ public static class EndParts
             m.spawnEvents = new[]
             {
                 EnemyParts.Ranks(0, 4, new GameObject[0], EnemyParts.Wave("Boss_Rank0", 1, swat)),
-                EnemyParts.Ranks(5, 5, waves, EnemyParts.Wave("Tutorial_Boss", 2, EnemyParts.Prefab("SwatShield"), melee))
+                EnemyParts.Ranks(5, 5, waves, EnemyParts.Wave("Tutorial_Boss", 2, EnemyParts.Boss("SwatShield"), melee))
             };
             m.waveMesssage = EnemyParts.WaveBanner("WaveMessage");
             m.bossWaveMessage = EnemyParts.WaveBanner("BossWaveMessage");

@@ -455,7 +455,7 @@ public static class EnemyParts
         Snipers(new Vector3(-15f, 8f, 25f), new Vector3(15f, 8f, 25f));
         FailCutscene(Objective(new Vector3(0f, 0f, 12f), true), secondLevel);
         if (secondLevel) Target(new Vector3(0f, 0f, 0f));
-        KillZone("KillEnemiesCollider", new Vector3(0f, -5f, 0f), new Vector3(100f, 2f, 100f));
+        KillZone("KillEnemiesCollider", new Vector3(10f, 1f, 10f), new Vector3(4f, 2f, 4f));
         KillZone("EnemySpawnerDeathTrigger", new Vector3(-24f, 0f, -24f), new Vector3(4f, 4f, 4f));
         KillZone("KillEnemiesColliderFoReal", new Vector3(30f, 1f, 0f), new Vector3(2f, 2f, 10f));
     }

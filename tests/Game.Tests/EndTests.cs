@@ -113,7 +113,7 @@ public class EndTests : TestBase
         Assert.True(open.activeSelf);
         Assert.True(joystick.activeSelf);
 
-        open.SendMessage("OnApplicationPause", true);
+        Program.AppPause();
         Assert.Equal(GameState.Pause, PlayerManager.State);
         Assert.True(panel.activeSelf);
         Part.Tap(panel.transform.Find("PauseMainMenu").gameObject);
@@ -121,7 +121,7 @@ public class EndTests : TestBase
         Assert.Equal(1f, Time.timeScale);
         Assert.False(player.activeSelf);
         Assert.False(open.activeInHierarchy);
-        open.SendMessage("OnApplicationPause", true);
+        Program.AppPause();
         Assert.Equal(GameState.GameOver, PlayerManager.State);
         EngineLoop.Run(0.6f);
         Assert.True(GameOver_Menu.Instance.MenuObjects[0].activeSelf);

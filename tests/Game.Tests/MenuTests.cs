@@ -416,7 +416,10 @@ public class MenuTests : TestBase
         Assert.False(Shown(MenuParts.MusicKey));
         Input.SetTouches();
 
-        Reload();
+        // Quit in the menu (the sensitivity is stored in its OnDestroy), then start again from the saved file.
+        Program.Quit();
+        EngineLoop.Reset();
+        Menu();
         Assert.Equal("10", Get<UILabel>("SensitivityValue").text);
         Assert.True(Get<SettingsMenu_CheckBox>(MenuParts.InvertKey).CheckEnabled);
         NoErrors();

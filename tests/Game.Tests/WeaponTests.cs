@@ -224,10 +224,14 @@ public class WeaponTests : TestBase
     [Fact]
     public void J45_BossDropsAmmoPerHealthStep_IngameButtonClicks_DancerShakes()
     {
-        Level("Weapon_Pistol");
-        EngineLoop.Run(1f);
-        var boss = Target(new Vector3(0f, 0f, 20f));
-        boss.gameObject.AddComponent<Enemy_BossAmmoSpawner>();
+        // A boss of the play level's first boss wave, out of its spawner and held still.
+        Application.LoadLevel(Levels.Play);
+        EngineLoop.Frame();
+        var wave = EnemySpawnManager.Instance.spawnEvents[0].bossEventPrefabs[0].GetComponent<EnemyEventSpawn>();
+        var boss = ((GameObject)Object.Instantiate(wave.EnemyPrefabs[0])).GetComponent<EnemyHealth>();
+        EngineLoop.Frame();
+        boss.gameObject.SetActive(true);
+        boss.GetComponent<EnemyController>().enabled = false;
         AmmoPickupController.Instance.SpawnProbabilityPercent = 100f;
         EngineLoop.Frame();
         boss.AdjustCurrentHealth(-15);
@@ -246,8 +250,10 @@ public class WeaponTests : TestBase
         Assert.Equal(1, clicks);
         Assert.False(button.GetEnabled());
 
-        var dancer = PlayerParts.Dancer(new Vector3(5f, 0f, 5f));
+        Application.LoadLevel(Levels.Menu);
         EngineLoop.Frame();
+        EngineLoop.Frame();
+        var dancer = GameObject.Find("HarlemShake");
         var anim = dancer.GetComponent<Animation>();
         Assert.True(anim.IsPlaying("shakeHead") && anim.IsPlaying("shakeHips"));
         Assert.Equal(2, anim["shakeHips"].layer);

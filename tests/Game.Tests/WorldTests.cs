@@ -137,15 +137,19 @@ public class WorldTests : TestBase
     {
         foreach (int width in new[] { 1136, 960 })
         {
+            // The menu's about-us text and picture, and the second play level's target health bar.
             EngineLoop.Reset();
             Screen.SetResolution(width, 640, true);
             float r = width / 960f, shift = width >= 1100 ? 88 : 0;
-            var text = Part.Activate(WorldParts.GuiText("Text", new Vector2(96, 64), true)).guiText;
-            var moved = Part.Activate(WorldParts.GuiTexture("Moved", new Rect(96, 64, 48, 32), false, true)).guiTexture;
-            var stretched = Part.Activate(WorldParts.GuiTexture("Stretched", new Rect(96, 64, 48, 32), true, false)).guiTexture;
-            Near(new Rect(96 * r + shift, 64, 0, 0), new Rect(text.pixelOffset.x, text.pixelOffset.y, 0, 0));
-            Near(new Rect(96 * r + shift, 64, 48 * r, 32 * r), moved.pixelInset);
-            Near(new Rect(96 * r, 64, 48 * r, 32), stretched.pixelInset);
+            MenuParts.BuildMenuLevel();
+            var text = GameObject.Find("AboutText").guiText;
+            var moved = GameObject.Find("AboutPicture").guiTexture;
+            Near(new Rect(300 * r + shift, 200, 0, 0), new Rect(text.pixelOffset.x, text.pixelOffset.y, 0, 0));
+            Near(new Rect(330 * r + shift, 260, 300 * r, 200 * r), moved.pixelInset);
+            Application.LoadLevel(Levels.Play2);
+            EngineLoop.Frame();
+            var stretched = GameObject.Find("TargetHealthBar").guiTexture;
+            Near(new Rect(380 * r, 590, 200 * r, 20), stretched.pixelInset);
         }
         Assert.Empty(EngineLoop.Errors);
     }
@@ -158,9 +162,16 @@ public class WorldTests : TestBase
     [Fact]
     public void J16_LoadLevelButton_TouchBeganOnItLoadsItsLevelAndTints_ElsewhereNot()
     {
-        var button = WorldParts.LoadLevelButton(Levels.Menu, new Rect(100, 100, 200, 80));
+        // The menu's level screen holds the button (inset 380, 120, 200 x 80): hidden on the main screen, then shown.
+        MenuParts.BuildMenuLevel();
+        EngineLoop.LevelLoader = level => { };
+        var button = GameObject.Find("LoadLevelButton").GetComponent<LoadLevelButton>();
         var original = button.GUI.color;
         EngineLoop.Frame();
+        Input.SetTouches(NewTouch(450, 150, TouchPhase.Began));
+        EngineLoop.Frame();
+        Assert.Equal(Levels.Boot, Application.loadedLevel);
+        Part.Tap(GameObject.Find("PlayButton"));
         Input.SetTouches(NewTouch(50, 50, TouchPhase.Began));
         EngineLoop.Frame();
         Input.SetTouches(NewTouch(50, 50, TouchPhase.Ended));
@@ -168,9 +179,9 @@ public class WorldTests : TestBase
         Assert.Equal(Levels.Boot, Application.loadedLevel);
         Assert.Equal(original, button.GUI.color);
 
-        Input.SetTouches(NewTouch(150, 120, TouchPhase.Began));
+        Input.SetTouches(NewTouch(450, 150, TouchPhase.Began));
         EngineLoop.Frame();
-        Assert.Equal(Levels.Menu, Application.loadedLevel);
+        Assert.Equal(Levels.Play, Application.loadedLevel);
         Assert.Equal(button.DownColor, button.GUI.color);
         Assert.Empty(EngineLoop.Errors);
     }
