@@ -138,6 +138,7 @@ public static class Program
             if (c is GUIText) s.Append(" | text " + (((GUIText)c).enabled ? "shown " : "hidden ") + ((GUIText)c).pixelOffset);
             if (c is Animation) s.Append(" | playing " + string.Join(" ", ((Animation)c).states.Values.Where(a => a.enabled).Select(a => a.name)));
             if (c is EnemyHealth) s.Append(" | health " + ((EnemyHealth)c).CurHealth);
+            if (c is TargetObjectiveHealth) s.Append(" | health " + ((TargetObjectiveHealth)c).CurHealth.ToString("0.0", CultureInfo.InvariantCulture));
             if (c is TargetHealth) s.Append(" | health " + ((TargetHealth)c).curHealth.ToString("0.0", CultureInfo.InvariantCulture));
         }
         return s.ToString();
