@@ -162,7 +162,7 @@ public static class EndParts
             m.spawnEvents = new[]
             {
                 EnemyParts.Ranks(0, 4, new GameObject[0], EnemyParts.Wave("Boss_Rank0", 1, swat)),
-                EnemyParts.Ranks(5, 5, waves, EnemyParts.Wave("Tutorial_Boss", 2, EnemyParts.Prefab("SwatShield"), melee))
+                EnemyParts.Ranks(5, 5, waves, EnemyParts.Wave("Tutorial_Boss", 2, EnemyParts.Boss("SwatShield"), melee))
             };
             m.waveMesssage = EnemyParts.WaveBanner("WaveMessage");
             m.bossWaveMessage = EnemyParts.WaveBanner("BossWaveMessage");
@@ -178,9 +178,9 @@ public static class EndParts
         var root = Part.New("PauseMenu");
         Part.Add<DailyGoalManager>(root, m => m.Goals = new[]
         {
-            Goal(DailyGoalManager.Counter.EnemiesKilled, 50),
-            Goal(DailyGoalManager.Counter.EnemiesKilledWithHeadshots, 10),
-            Goal(DailyGoalManager.Counter.BarrelsDestroyed, 5)
+            Goal(DailyGoalManager.Counter.EnemiesKilled, 10),
+            Goal(DailyGoalManager.Counter.EnemiesKilledWithHeadshots, 2),
+            Goal(DailyGoalManager.Counter.BarrelsDestroyed, 1)
         });
         var open = HudParts.Button("PauseButton", HudParts.Hud());
         open.AddComponent<AudioSource>().clip = new AudioClip { name = "pause" };
