@@ -178,7 +178,7 @@ public static class EndParts
         var root = Part.New("PauseMenu");
         Part.Add<DailyGoalManager>(root, m => m.Goals = new[]
         {
-            Goal(DailyGoalManager.Counter.EnemiesKilled, 10),
+            Goal(DailyGoalManager.Counter.EnemiesKilled, 6),
             Goal(DailyGoalManager.Counter.EnemiesKilledWithHeadshots, 2),
             Goal(DailyGoalManager.Counter.BarrelsDestroyed, 1)
         });
