@@ -6,8 +6,12 @@ public static class Levels
 {
     public const int Boot = 0, Menu = 1, Tutorial = 2, Play = 3, Loading = 4, Play2 = 5;
 
+    /// <summary>How many levels have been built, so that the host knows a level loaded, even the same one again.</summary>
+    public static int Loads;
+
     public static void Load(int level)
     {
+        Loads++;
         switch (level)
         {
             case Boot:

@@ -21,21 +21,25 @@ public static class Program
         EngineLoop.LevelLoader = Levels.Load;
         Levels.Load(Levels.Boot);
         string line;
-        while ((line = Console.ReadLine()) != null)
-        {
-            int level = Application.loadedLevel;
-            string answer = Command(line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
-            while (Application.loadedLevel != level) // the new level's first frame: its Start (a loading level loads on)
-            {
-                level = Application.loadedLevel;
-                EngineLoop.Frame();
-            }
-            Console.WriteLine(answer ?? Status());
-        }
+        while ((line = Console.ReadLine()) != null) Console.WriteLine(Line(line));
         Quit();
         if (EngineLoop.Errors.Count == 0) return 0;
         Console.Error.WriteLine(EngineLoop.Errors.Count + " script error(s); first: " + EngineLoop.Errors[0].Message);
         return 1;
+    }
+
+    /// <summary>Runs one input line, then the first frame of each level it loaded (the same level again too); returns
+    /// the line to print.</summary>
+    public static string Line(string line)
+    {
+        int loads = Levels.Loads;
+        string answer = Command(line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
+        while (Levels.Loads != loads) // the new level's first frame: its Start (a loading level loads on)
+        {
+            loads = Levels.Loads;
+            EngineLoop.Frame();
+        }
+        return answer ?? Status();
     }
 
     /// <summary>As the Unity player does on quit: OnApplicationQuit to every object, then every object destroyed

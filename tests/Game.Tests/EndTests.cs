@@ -211,15 +211,18 @@ public class EndTests : TestBase
         Assert.Equal(1250, PlayerPrefs.GetInt("total_score"));
         Assert.Empty(EngineLoop.Errors);
 
-        Part.Tap(menu.PlayAgainButton.gameObject);
-        EngineLoop.Frame();
-        Assert.Equal(Levels.Play, Application.loadedLevel);
-        Assert.NotSame(menu, GameOver_Menu.Instance);
-        TouchAt(480, 320);
-        DieAndCancelRevive();
-        Part.Tap(GameOver_Menu.Instance.MainMenuButton.gameObject);
+        Part.Tap(menu.MainMenuButton.gameObject);
         EngineLoop.Frame();
         Assert.Equal(Levels.Menu, Application.loadedLevel);
+        Application.LoadLevel(Levels.Play);
+        EngineLoop.Frame();
+        TouchAt(480, 320);
+        DieAndCancelRevive();
+        string status = Program.Line("tap PlayAgain"); // the same level again: the host runs its first frame too
+        Assert.StartsWith("level 3 | state Pause", status);
+        Assert.EndsWith("score 0 | health 400 armour 50", status); // health and armour of rank 3, full
+        Program.Quit();
+        Assert.Empty(EngineLoop.Errors);
     }
 
     /// <summary>The play level's player, HUD, enemy registry and what kills report to, then this area's parts.</summary>
