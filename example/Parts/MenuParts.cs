@@ -18,7 +18,7 @@ public static class MenuParts
     public static readonly int[] ArmorPrices = { 0, 5000 };
     public const int UpgradeSteps = 4, SlotCount = 3, RevivePrice = 1000;
     /// <summary>The level screen's GUITexture button, in pixels of 960 x 640.</summary>
-    public static readonly Rect LoadLevelButtonInset = new Rect(380, 120, 200, 80);
+    public static readonly Rect LoadLevelButtonInset = new Rect(380, 240, 200, 80);
 
     public static void BuildMenuLevel()
     {

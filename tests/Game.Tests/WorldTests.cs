@@ -162,13 +162,14 @@ public class WorldTests : TestBase
     [Fact]
     public void J16_LoadLevelButton_TouchBeganOnItLoadsItsLevelAndTints_ElsewhereNot()
     {
-        // The menu's level screen holds the button (inset 380, 120, 200 x 80): hidden on the main screen, then shown.
+        // The menu's level screen holds the button (inset 380, 240, 200 x 80, clear of the daily-goal button): hidden on the
+        // main screen, then shown.
         MenuParts.BuildMenuLevel();
         EngineLoop.LevelLoader = level => { };
         var button = GameObject.Find("LoadLevelButton").GetComponent<LoadLevelButton>();
         var original = button.GUI.color;
         EngineLoop.Frame();
-        Input.SetTouches(NewTouch(450, 150, TouchPhase.Began));
+        Input.SetTouches(NewTouch(450, 270, TouchPhase.Began));
         EngineLoop.Frame();
         Assert.Equal(Levels.Boot, Application.loadedLevel);
         Part.Tap(GameObject.Find("PlayButton"));
@@ -179,10 +180,11 @@ public class WorldTests : TestBase
         Assert.Equal(Levels.Boot, Application.loadedLevel);
         Assert.Equal(original, button.GUI.color);
 
-        Input.SetTouches(NewTouch(450, 150, TouchPhase.Began));
+        Input.SetTouches(NewTouch(450, 270, TouchPhase.Began));
         EngineLoop.Frame();
         Assert.Equal(Levels.Play, Application.loadedLevel);
         Assert.Equal(button.DownColor, button.GUI.color);
+        Assert.False(DailyGoal_Menu.MenuLaunched);
         Assert.Empty(EngineLoop.Errors);
     }
 }
