@@ -135,17 +135,21 @@ public static class EnemyParts
     }
 
     /// <summary>A kill zone: KillEnemiesCollider or EnemySpawnerDeathTrigger (triggers), or KillEnemiesColliderFoReal
-    /// (a solid body that enemies run into).</summary>
+    /// (a solid body that enemies run into). Zones are on the Ignore Raycast layer, so no shot or sight line stops at
+    /// them. The solid zone's body is on its parent: a dying enemy's ragdoll pushes what its ray hits (the Ignore
+    /// Raycast layer is out of it) or a collider's own body, so the zone stays where it is placed.</summary>
     public static GameObject KillZone(string script, Vector3 position, Vector3 size)
     {
         var go = Part.New(script);
         go.transform.position = position;
         bool solid = script == "KillEnemiesColliderFoReal";
-        Part.Add<BoxCollider>(go, b => { b.size = size; b.isTrigger = !solid; });
+        var zone = solid ? Part.New("Zone", go) : go;
+        zone.layer = 2;
+        Part.Add<BoxCollider>(zone, b => { b.size = size; b.isTrigger = !solid; });
         if (solid)
         {
             Part.Add<Rigidbody>(go, r => r.useGravity = false);
-            Part.Add<KillEnemiesColliderFoReal>(go);
+            Part.Add<KillEnemiesColliderFoReal>(zone);
         }
         else if (script == "KillEnemiesCollider") Part.Add<KillEnemiesCollider>(go);
         else Part.Add<EnemySpawnerDeathTrigger>(go);

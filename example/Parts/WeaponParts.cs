@@ -101,7 +101,7 @@ public static class WeaponParts
 
     static GameObject Gun<T>(int index, Action<T, Parts> set) where T : MonoBehaviour
     {
-        var p = new Parts { Root = Part.Prefab(Guns[index]), Mask = ~(1 << PlayerParts.PlayerLayer) };
+        var p = new Parts { Root = Part.Prefab(Guns[index]), Mask = ~(1 << PlayerParts.PlayerLayer | 1 << 2) }; // all but the player and Ignore Raycast (kill zones)
         p.Model = Part.New("Model", p.Root);
         p.Muzzle = Part.New("Muzzle", p.Root).transform;
         var flash = Part.New("MuzzleFlash", p.Muzzle.gameObject);

@@ -104,7 +104,7 @@ public class EnemyTests : TestBase
     {
         // Three spawners (x -10, 0, 10): a wave's three enemies cross z = 10 at x about -6, 0 and 6 on the way to the
         // player. The third zone kill ends the wave, which clears the enemy list the zone walks; the boss wave's
-        // enemy after it dies in a zone too.
+        // enemy after it dies in a zone too, and the next wave's first kill is the solid zone's, still in its place.
         player = PlayerParts.Player(Vector3.zero);
         foreach (var x in new[] { -10f, 0f, 10f }) EnemyParts.Spawner(new Vector3(x, 0f, 20f), new Vector3(x, 0f, 17f));
         var melee = EnemyParts.Prefab("Melee");
@@ -113,7 +113,7 @@ public class EnemyTests : TestBase
         EnemyParts.KillFeedback();
         int killed = LevelStats.EnemiesKilled;
         var zones = new[] { "KillEnemiesCollider", "KillEnemiesColliderFoReal", "EnemySpawnerDeathTrigger" };
-        for (int i = 0; i < 3; i++) EnemyParts.KillZone(zones[i], new Vector3(i * 6f - 6f, 1f, 10f), new Vector3(4f, 2f, 1f));
+        var solid = Enumerable.Range(0, 3).Select(i => EnemyParts.KillZone(zones[i], new Vector3(i * 6f - 6f, 1f, 10f), new Vector3(4f, 2f, 1f))).ToArray()[1];
         EngineLoop.Run(3.5f);
         var wave = EnemySpawnManager.Instance.activeEvent;
         Assert.True(Until(() => wave.enemyControllers != null && wave.enemyControllers.Count(e => e.gameObject.activeSelf && e.State != State.Spawn) == 3, 10f));
@@ -124,6 +124,10 @@ public class EnemyTests : TestBase
         Assert.Equal(new[] { -1f, 0f, 1f }, deathX);
         Assert.True(Until(() => LevelStats.EnemiesKilled == killed + 4, 15f));
         Assert.StartsWith("Boss", EnemySpawnManager.Instance.activeEvent.name);
+        Assert.True(Until(() => LevelStats.EnemiesKilled == killed + 5, 15f));
+        wave = EnemySpawnManager.Instance.activeEvent;
+        Assert.Equal(0f, wave.enemyControllers.Single(e => !e.gameObject.activeSelf).HealthScript.Ragdoll.transform.position.x, 1f);
+        Assert.Equal(new Vector3(0f, 1f, 10f), solid.transform.position);
         Assert.Empty(EngineLoop.Errors);
     }
 

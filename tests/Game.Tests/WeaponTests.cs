@@ -85,6 +85,7 @@ public class WeaponTests : TestBase
         Level("Weapon_Pistol", "Weapon_AK", "Weapon_Minigun");
         EngineLoop.Run(1f);
         var enemy = Target(new Vector3(0f, 0f, 8f));
+        EnemyParts.KillZone("KillEnemiesCollider", new Vector3(0f, 1f, 4f), new Vector3(4f, 2f, 4f)); // shots go through
         var manager = player.GetComponent<PlayerManager>();
         int rounds = 0;
         foreach (var name in new[] { "Weapon_Pistol", "Weapon_AK", "Weapon_Minigun" })
