@@ -113,7 +113,8 @@ public class EnemyTests : TestBase
         EnemyParts.KillFeedback();
         int killed = LevelStats.EnemiesKilled;
         var zones = new[] { "KillEnemiesCollider", "KillEnemiesColliderFoReal", "EnemySpawnerDeathTrigger" };
-        var solid = Enumerable.Range(0, 3).Select(i => EnemyParts.KillZone(zones[i], new Vector3(i * 6f - 6f, 1f, 10f), new Vector3(4f, 2f, 1f))).ToArray()[1];
+        for (int i = 0; i < 3; i++) EnemyParts.KillZone(zones[i], new Vector3(i * 6f - 6f, 1f, 10f), new Vector3(4f, 2f, 1f));
+        var solid = GameObject.Find("KillEnemiesColliderFoReal");
         EngineLoop.Run(3.5f);
         var wave = EnemySpawnManager.Instance.activeEvent;
         Assert.True(Until(() => wave.enemyControllers != null && wave.enemyControllers.Count(e => e.gameObject.activeSelf && e.State != State.Spawn) == 3, 10f));
