@@ -235,7 +235,7 @@ public class EnemyHealth : MonoBehaviour
 		}
 
 		// Resets hit, critical and health state so the pooled enemy comes back fresh.
-		hitPauseTimer = 0;
+		hitPauseTimer = HitPauseTime;
 		criticalHitCounter = 0;
 		IsHit = false;
 		IsCriticalHit = false;

@@ -373,12 +373,15 @@ public class Enemy_Animator : MonoBehaviour
 			}
 			case MovementState.WalkLeftBackward:
 			{
+				// The right-forward clip played backwards carries the feet to the left and back.
 				WalkRightForward();
+				MeshTransform.animation["strafeRightForward"].speed = -MeshTransform.animation["strafeRightForward"].speed;
 				break;
 			}
 			case MovementState.WalkRightBackward:
 			{
 				WalkLeftForward();
+				MeshTransform.animation["strafeLeftForward"].speed = -MeshTransform.animation["strafeLeftForward"].speed;
 				break;
 			}
 		}

@@ -191,7 +191,7 @@ public class Enemy_Melee_OneHand : MonoBehaviour, IEnemyWeapon
 			playerHealth.AttackerWeapon = this;
 			playerHealth.AdjustCurrentHealth(-Damage);
 			playerHealth.HitPosition = player.position;
-			playerHealth.HitDirection = (playerHealth.transform.position - myTransform.forward).normalized;
+			playerHealth.HitDirection = (playerHealth.transform.position - myTransform.position).normalized;
 			playerHealth.KillerPosition = myTransform.position;
 			
 			// A new clip starts only after the previous one finishes, so quick hits do not cut

@@ -190,7 +190,7 @@ public class Weapon_Enemy_Machinegun : MonoBehaviour, IEnemyWeapon {
 		controllerScript.ActiveWeapon = this;
 		
 		// enable the mesh for the gun
-		if(!gameObject.activeSelf){
+		if(!WeaponTransform.gameObject.activeSelf){
 			WeaponTransform.gameObject.SetActive(true);
 		}
 	}

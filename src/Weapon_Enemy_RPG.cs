@@ -135,7 +135,7 @@ public class Weapon_Enemy_RPG : MonoBehaviour, IEnemyWeapon {
 		controllerScript.ActiveWeapon = this;
 		
 		// enable the mesh for the gun
-		if(!gameObject.activeSelf){
+		if(!WeaponTransform.gameObject.activeSelf){
 			WeaponTransform.gameObject.SetActive(true);
 		}
 	}

@@ -197,7 +197,7 @@ public class Weapon_Enemy_SMG : MonoBehaviour, IEnemyWeapon {
 		controllerScript.ActiveWeapon = this;
 		
 		// enable the mesh for the gun
-		if(!gameObject.activeSelf){
+		if(!WeaponTransform.gameObject.activeSelf){
 			WeaponTransform.gameObject.SetActive(true);
 		}
 	}

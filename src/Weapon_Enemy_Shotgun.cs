@@ -176,7 +176,7 @@ public class Weapon_Enemy_Shotgun : MonoBehaviour, IEnemyWeapon
         animatorScript.ActiveWeapon = this;
         controllerScript.ActiveWeapon = this;
 
-        if ( !gameObject.activeSelf )
+        if ( !WeaponTransform.gameObject.activeSelf )
         {
             WeaponTransform.gameObject.SetActive( true );
         }

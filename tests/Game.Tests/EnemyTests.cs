@@ -139,6 +139,8 @@ public class EnemyTests : TestBase
         var guns = new[] { "Pistol", "Machinegun", "SMG", "Shotgun", "Melee", "RPG" };
         var enemies = guns.Select(g => Spawn(g == "Melee" ? "Melee" : "Swat", g)).ToArray();
         EngineLoop.Run(5.5f);
+        // Each gun's mesh in the hand is shown once the gun is selected (the melee hand has none).
+        Assert.Equal(5, enemies.Sum(e => e.GetComponentsInChildren<Transform>().Count(t => t.name == "WeaponMesh")));
         health.Armor.RechargeDelay = 1000f;
         foreach (var e in enemies) { e.enabled = false; e.Agent.enabled = false; e.gameObject.SetActive(false); }
         for (int i = 0; i < guns.Length; i++)
@@ -160,6 +162,8 @@ public class EnemyTests : TestBase
                 EngineLoop.Run(0.5f);
                 Assert.True(inRange == (Hurt < hurt), guns[i] + " at " + distance + ": " + hurt + " -> " + Hurt);
                 if (guns[i] != "RPG") Assert.Same(inRange ? weapon : null, health.AttackerWeapon);
+                // A hit comes from the enemy's side: the hit direction points from it to the player.
+                if (inRange && guns[i] != "RPG") Assert.True(Vector3.Dot(health.HitDirection, -Vector3.forward) > 0.9f, guns[i] + " hit direction " + health.HitDirection);
             }
             enemy.gameObject.SetActive(false);
         }
@@ -238,6 +242,31 @@ public class EnemyTests : TestBase
         Assert.Equal(headshots + 1, LevelStats.EnemiesKilledWithHeadshots);
         Assert.True(HUD_HeadShot.Instance.sprite.enabled);
         Assert.Equal(2, wave.CurrentKills);
+
+        // The respawned enemy comes back fresh: a hit keeps it hit for the hit pause (1 s).
+        Assert.True(Until(() => swat.gameObject.activeSelf, 6f));
+        swat.AdjustCurrentHealth(-1);
+        EngineLoop.Run(0.5f);
+        Assert.True(swat.IsHit);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void J34_BackingAwayDiagonally_TheOppositeForwardDiagonalPlaysBackwards()
+    {
+        Scene();
+        var enemy = Spawn("Swat");
+        EngineLoop.Run(5.5f);
+        enemy.enabled = false;
+        enemy.Agent.updateRotation = false;
+        enemy.transform.rotation = Quaternion.identity;
+        var anim = enemy.GetComponent<Enemy_Animator>().MeshTransform.animation;
+        foreach (var (side, clip) in new[] { (-1f, "strafeRightForward"), (1f, "strafeLeftForward") })
+        {
+            enemy.Agent.SetDestination(enemy.transform.position + new Vector3(side * 5f, 0f, -5f));
+            EngineLoop.Run(0.2f);
+            Assert.True(anim[clip].speed < 0f, clip + " at speed " + anim[clip].speed);
+        }
         Assert.Empty(EngineLoop.Errors);
     }
 
