@@ -151,7 +151,7 @@ public class Barrel : MonoBehaviour {
 		_scoreText.SetScore();
 
 		// Frees the spawner before respawn so the barrel can come back at its old spot or another.
-		OccupiedSpawner.Occupied = false;
+		if (OccupiedSpawner != null) OccupiedSpawner.Occupied = false;
 		OccupiedSpawner = null;
 
 		Instantiate(Explosion, transform.position, transform.rotation);
@@ -173,7 +173,7 @@ public class Barrel : MonoBehaviour {
 		BarrelMesh.renderer.material.color = originalColor;
 		
 		// Make red
-		while (BarrelMesh.renderer.material.color.r < HitColor.r && BarrelMesh.renderer.material.color.g < HitColor.g && BarrelMesh.renderer.material.color.b < HitColor.b) {
+		while (BarrelMesh.renderer.material.color.r < HitColor.r || BarrelMesh.renderer.material.color.g < HitColor.g || BarrelMesh.renderer.material.color.b < HitColor.b) {
 	
 			if (BarrelMesh.renderer.material.color.r < HitColor.r) { 
 				BarrelMesh.renderer.material.color += new Color(difR / 3f, 0, 0);
@@ -190,7 +190,7 @@ public class Barrel : MonoBehaviour {
 		}
 		
 		// Make back
-		while (BarrelMesh.renderer.material.color.r > originalColor.r && BarrelMesh.renderer.material.color.g > originalColor.g && BarrelMesh.renderer.material.color.b > originalColor.b) {
+		while (BarrelMesh.renderer.material.color.r > originalColor.r || BarrelMesh.renderer.material.color.g > originalColor.g || BarrelMesh.renderer.material.color.b > originalColor.b) {
 			
 			if (BarrelMesh.renderer.material.color.r > originalColor.r) { 
 				BarrelMesh.renderer.material.color -= new Color(difR / 5f, 0, 0);

@@ -38,7 +38,7 @@ public class CoinPickup : MonoBehaviour {
             gameObject.SetActive(false);
 
             // The spawner is freed at pickup, before the respawn delay runs.
-            OccupiedSpawner.Occupied = false;
+            if (OccupiedSpawner != null) OccupiedSpawner.Occupied = false;
 
             // The respawn runs on the manager because this coin's object is now inactive.
             CoinPickupManager.Instance.RespawnCoin(this, RespawnDelay);

@@ -38,7 +38,7 @@ public class HUD_IngameAnchor : MonoBehaviour
         PlayerHealth.Instance.onDeath -= DisableAnchor;
         if (_anchorList.Count > 0)
         {
-            _anchorList.Clear();
+            _anchorList.Remove(this);
         }
     }
 

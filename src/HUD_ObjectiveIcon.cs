@@ -67,11 +67,11 @@ public class HUD_ObjectiveIcon : MonoBehaviour
         }
         else if (Vector3.Dot(_mainCam.transform.right, (Objective.transform.position - _mainCam.transform.position).normalized) > 0f)
         {
-            gui.transform.localPosition = new Vector3(Screen.width - _hScreenW, gui.transform.localPosition.y, gui.transform.localPosition.z);
+            gui.transform.localPosition = new Vector3((Screen.width - _hScreenW) * _rootOffset, gui.transform.localPosition.y, gui.transform.localPosition.z);
         }
         else
         {
-            gui.transform.localPosition = new Vector3(0 - _hScreenW, gui.transform.localPosition.y, gui.transform.localPosition.z);
+            gui.transform.localPosition = new Vector3((0 - _hScreenW) * _rootOffset, gui.transform.localPosition.y, gui.transform.localPosition.z);
         }
 
         gui.color = Objective.HealthBarColor;

@@ -106,6 +106,10 @@ public class MainMenu_AddMoneyPopup : MonoBehaviour, IPopupable {
 		{
 			watchAdButton.gameObject.SetActive(false);
 		}
+		else
+		{
+			watchAdButton.gameObject.SetActive(true);
+		}
 	}
 	
 	void DisableScreen()
@@ -146,7 +150,7 @@ public class MainMenu_AddMoneyPopup : MonoBehaviour, IPopupable {
 		Audio_MusicManager.Instance.ChangeAudioState(true);
 		HidePurchaseInProgress();
 		
-		CloseButton.enabled = false;
+		CloseButton.SetEnabled(false);
 		
 		foreach( MainMenu_AddCashMuney amcm in MoneyScripts )
 		{
@@ -165,7 +169,7 @@ public class MainMenu_AddMoneyPopup : MonoBehaviour, IPopupable {
 	
 		}
 		
-		CloseButton.enabled = true;
+		CloseButton.SetEnabled(true);
 		if(Audio_MusicManager.Instance.MusicCheckBox.CheckEnabled )
 		{
 			Audio_MusicManager.Instance.ChangeAudioState(false);
@@ -232,7 +236,7 @@ public class MainMenu_AddMoneyPopup : MonoBehaviour, IPopupable {
 		PurchaseInProgressText.enabled = true;
 		PurchaseInProgressText.text = DefaultPurchaseInProgressText;
 		
-		CloseButton.enabled = false;
+		CloseButton.SetEnabled(false);
 		
 		foreach( MainMenu_AddCashMuney amcm in MoneyScripts )
 		{
@@ -246,7 +250,7 @@ public class MainMenu_AddMoneyPopup : MonoBehaviour, IPopupable {
 		PurchaseInProgressText.enabled = true;
 		PurchaseInProgressText.text = message;
 		
-		CloseButton.enabled = false;
+		CloseButton.SetEnabled(false);
 		
 		foreach( MainMenu_AddCashMuney amcm in MoneyScripts )
 		{
@@ -258,7 +262,7 @@ public class MainMenu_AddMoneyPopup : MonoBehaviour, IPopupable {
 	{
 		PurchaseInProgressBG.enabled = false;
 		PurchaseInProgressText.enabled = false;
-		CloseButton.enabled = true;
+		CloseButton.SetEnabled(true);
 		
 		foreach( MainMenu_AddCashMuney amcm in MoneyScripts )
 		{

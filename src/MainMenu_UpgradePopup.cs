@@ -228,6 +228,7 @@ public class MainMenu_UpgradePopup : MonoBehaviour, IPopupable
             }
             else if (i == ActiveItem.UpgradeLevel)
             {
+                EnableButton(upgradeButtons[i], upgradeButtons[i].buttonUpgrade);
                 if (MainMenu_Manager.Instance.TotalScore < ActiveItem.UpgradeLevels[i+1].Price)
                 {
                     upgradeButtons[i].button.SetEnabled(false);
@@ -236,7 +237,6 @@ public class MainMenu_UpgradePopup : MonoBehaviour, IPopupable
                 {
                     upgradeButtons[i].button.SetEnabled(true);
                 }
-                EnableButton(upgradeButtons[i], upgradeButtons[i].buttonUpgrade);
                 upgradeButtons[i].button.onClick += OnUpgrade;
             }
             else

@@ -11,6 +11,7 @@ public class TargetHealth : MonoBehaviour
     public float Radius = 2f;
 
     private float startHealthbarWidth;
+    private Color startColor;
 
     public float curHealth;
 
@@ -18,6 +19,7 @@ public class TargetHealth : MonoBehaviour
     {
         curHealth = MaxHealth;
         startHealthbarWidth = HealthBar.pixelInset.width;
+        startColor = TargetMesh.material.color;
     }
 
     private void Update()
@@ -31,9 +33,9 @@ public class TargetHealth : MonoBehaviour
             // about 3 health per second.
             curHealth = Mathf.Lerp(curHealth, curHealth - (BaseHitRate * hitColliders.Length), Time.deltaTime);
         }
-        // Red is added on top of the current color every frame, so the tint builds up as health
-        // drops below 100.
-        TargetMesh.material.color = new Color(TargetMesh.material.color.r + ((100f - curHealth)*0.01f), 
+        // Red is added on top of the start color by the health lost below 100, so the tint builds up
+        // as health drops.
+        TargetMesh.material.color = new Color(startColor.r + ((100f - curHealth)*0.01f), 
                                               TargetMesh.material.color.g, TargetMesh.material.color.b);
 
         HealthBar.pixelInset = new Rect(HealthBar.pixelInset.x, HealthBar.pixelInset.y, startHealthbarWidth*(curHealth/MaxHealth), HealthBar.pixelInset.height);

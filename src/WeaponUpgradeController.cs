@@ -102,7 +102,7 @@ public class WeaponUpgradeController : MonoBehaviour
 		}
 		else
 		{
-			for(int i = 0; i <= tSpriteList.Count; i++)
+			for(int i = 0; i < tSpriteList.Count; i++)
 			{
 				UISprite tSprite = tSpriteList.Find(x => x.spriteName == "HUD_" + weaponName + "_" + i);
 				if(tSprite != null)

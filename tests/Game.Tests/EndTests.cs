@@ -59,6 +59,11 @@ public class EndTests : TestBase
         var health = PlayerHealth.Instance;
         var revive = Object.FindObjectOfType<HUD_RevivePlayer>();
         var joystick = HudParts.Get<Joystick>("Joystick").gameObject;
+        var gone = Part.New("GoneAnchor", HudParts.Hud());
+        Part.Add<HUD_IngameAnchor>(gone);
+        EngineLoop.Frame();
+        Object.Destroy(gone); // one anchor gone: the others stay registered and still hide and show
+        EngineLoop.Frame();
         for (int n = 0; n < 3; n++)
         {
             health.AdjustCurrentHealth(-100000);

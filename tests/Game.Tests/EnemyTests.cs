@@ -246,7 +246,7 @@ public class EnemyTests : TestBase
     {
         foreach (var level3 in new[] { false, true })
         {
-            if (level3) EngineLoop.Reset();
+            if (level3) { EngineLoop.Reset(); Screen.SetResolution(1920, 1280, true); } // UI units: half the pixels
             Scene(new Vector3(0f, 0f, -20f), 0f);
             EndParts.Anchors();
             var menu = EndParts.GameOverMenu();
@@ -285,7 +285,15 @@ public class EnemyTests : TestBase
                 player.transform.position = new Vector3(0f, 0f, -20f);
                 Assert.True(Until(() => objective.CurHealth <= 0f, 15f));
             }
-            else { EngineLoop.Frame(); objective.AdjustCurrentHealth(-1000f); }
+            else
+            {
+                // Out of view to the right: the icon sits at the right edge, 960 px or 480 UI units from the centre.
+                objective.transform.position = new Vector3(40f, 0f, -20f);
+                EngineLoop.Frame();
+                Assert.Equal(480f, icon.transform.localPosition.x);
+                objective.transform.position = new Vector3(0f, 0f, 13f);
+                objective.AdjustCurrentHealth(-1000f);
+            }
 
             // At 0: game over, the cutscene camera instead of the main one, the destroyed model falls, then the menu.
             EngineLoop.Frame();

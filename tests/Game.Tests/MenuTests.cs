@@ -220,8 +220,10 @@ public class MenuTests : TestBase
         Assert.True(Shown("UpgradeOwned_0") && Lit("UpgradeCheck_0") && Shown("UpgradeBuy_1"));
         Assert.True(Lit("Weapon_AK_PopupLevel1") && !Lit("Weapon_AK_PopupLevel0"));
 
-        Assert.False(Shown("AddMoneyPanel"));
+        Assert.False(Usable("UpgradeButton_1")); // 1,999 left against 2,000: greyed out, as when the popup opens
         Tap("UpgradeButton_1");
+        Assert.False(Shown("AddMoneyPanel"));
+        MainMenu_UpgradePopup.Instance.OnUpgrade();
         Assert.True(Shown("AddMoneyPanel"));
         Assert.Equal(1, item.UpgradeLevel);
         Assert.Equal(1999, Saved);
@@ -296,6 +298,8 @@ public class MenuTests : TestBase
         Tap("CoinPack_1");
         Assert.True(Lit("PurchaseInProgressBG"));
         Assert.Equal("Purchase In Progress...", Get<UILabel>("PurchaseInProgressText").text);
+        Tap("AddMoneyClose");
+        Assert.True(Shown("AddMoneyPanel"));
         EngineLoop.Run(0.2f);
         Assert.False(Lit("PurchaseInProgressBG"));
         Assert.Equal(5000, Balance);
@@ -333,6 +337,10 @@ public class MenuTests : TestBase
         Tap("WatchAdButton");
         EngineLoop.Run(0.2f);
         Assert.Equal(5750, Saved);
+        Tap("AddMoneyClose");
+        AdColony.TestMakeAdAvailable(MenuParts.AdZone, "coins", 750);
+        Tap("AddMoneyButton");
+        Assert.True(Shown("WatchAdButton"));
         NoErrors();
     }
 

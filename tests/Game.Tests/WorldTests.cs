@@ -40,9 +40,13 @@ public class WorldTests : TestBase
         EngineLoop.Run(0.1f);
         Barrel barrel = barrels.Barrels[0], other = barrels.Barrels[1];
         var burn = barrel.BurnParticles;
+        var mesh = barrel.BarrelMesh.renderer.material;
+        var own = mesh.color;
+        barrel.HitColor = new Color(1f, 0.2f, 0.1f); // red, its green and blue below the barrel's own
 
         barrel.AdjustCurrentHealth(-55);
         Assert.Equal(45, barrel.curHealth);
+        Assert.True(mesh.color.r > own.r); // the flash is on
         Assert.True(barrel.audio.isPlaying);
         EngineLoop.Frame();
         Assert.True(burn.emit && barrel.BurnAudio.isPlaying);
@@ -66,7 +70,43 @@ public class WorldTests : TestBase
         EngineLoop.Run(1f);
         Assert.True(barrel.gameObject.activeSelf);
         Assert.Equal(100, barrel.curHealth);
+        Assert.Equal(own, mesh.color);
         Assert.False(burn.emit || barrel.Destroyed);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void CoinAndBarrelTheManagersFoundNoSpawnerFor_ArePickedUpAndExplodeAsTheOthers()
+    {
+        var score = WorldParts.ScoreText();
+        WorldParts.SoundManager();
+        WorldParts.Coins(2, new Vector3(0, 0, 3)); // two coins on one spawner
+        var barrel = WorldParts.Barrels(2, new Vector3(8, 0, 0)).Barrels[1];
+        var player = PlayerParts.Player(Vector3.zero).GetComponent<CharacterController>();
+        LevelStats.ResetValues();
+        EngineLoop.Run(0.2f);
+        for (int i = 0; i < 6; i++) { player.Move(new Vector3(0, 0, 0.5f)); EngineLoop.Frame(); }
+        Assert.Equal(2, LevelStats.Coins);
+        Assert.Equal("000002", score.gui.text);
+
+        barrel.transform.position = new Vector3(-8, 0, 0);
+        barrel.AdjustCurrentHealth(-100);
+        EngineLoop.Run(0.5f);
+        Assert.False(barrel.gameObject.activeSelf);
+        Assert.NotNull(Object.FindObjectOfType<ExplosionSimple>());
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void TargetHealth_RedTintFollowsTheHealthLost_NotTheFramesPassed()
+    {
+        var target = EnemyParts.Target(Vector3.zero);
+        var mesh = target.TargetMesh.material;
+        mesh.color = new Color(0.2f, 0.5f, 0.5f);
+        EngineLoop.Frame();
+        target.curHealth = 90f; // 10 lost, no enemy near
+        EngineLoop.Run(1f);
+        Assert.Equal(0.3f, mesh.color.r, 4);
         Assert.Empty(EngineLoop.Errors);
     }
 
