@@ -69,12 +69,13 @@ public class WeaponAnimator : MonoBehaviour
         if (Weapon.IsShooting)
             FireWeapon(currentFireAnimation);
         
-        // _inSwitchWeapon makes the switch animation start once per switch instead of every frame.
+        // _inSwitchWeapon makes the switch animation start once per switch instead of every frame;
+        // it is cleared when the switch is over.
         if (weaponSelection.IsSwitching && !_inSwitchWeapon)
         {
             SwitchWeapon();
         }
-        else
+        else if (!weaponSelection.IsSwitching)
             _inSwitchWeapon = false;
 		
 		if (!weaponSelection.IsSwitching)

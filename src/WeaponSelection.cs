@@ -51,7 +51,8 @@ public class WeaponSelection : MonoBehaviour
         yield return null;
 		
 		weaponSlotID = 0;
-		SelectWeapon(weaponSlotID);
+		if (weaponSlots[weaponSlotID].transform.childCount > 0)
+			SelectWeapon(weaponSlotID);
 	}
 
 	void Update()

@@ -464,14 +464,14 @@ public class Weapon_AK : MonoBehaviour, IWeapon
 			LevelStats.AmmoDepleted = true;
 		}
 		
-		// count is a percentage of MaxAmmo: 25 gives 500/4=125 rounds. Because of integer
-		// division, a count over 100 gives a divide-by-zero error and 30 gives 500/3.
-		CurrentAmmo += MaxAmmo / (int)(100/count);
+		// count is a percentage of MaxAmmo: 25 gives 500*25/100=125 rounds and 30 gives 150;
+		// fractions of a round are dropped.
+		CurrentAmmo += (int)(MaxAmmo * count / 100f);
 		
-		// Refill progress is measured before clamping, so it can go above 1.
+		// Refill progress is measured before clamping, so it is capped at 1 here.
 		if(LevelStats.AmmoDepleted)
 		{
-			LevelStats.AmmoRefillProgress = (float)CurrentAmmo / (float)MaxAmmo;
+			LevelStats.AmmoRefillProgress = (float)Mathf.Min(CurrentAmmo, MaxAmmo) / (float)MaxAmmo;
 		}
 		
 		if(CurrentAmmo > MaxAmmo)

@@ -123,6 +123,9 @@ public class Weapon_Melee : MonoBehaviour, IWeapon
 			if(playerManager.ActiveWeapon==this)
 			{
 				playerManager.ActiveWeapon=LastActiveWeapon;
+				LastActiveWeapon = null;
+				isShooting = false;
+				return;
 			}
 			else
 			{
@@ -194,15 +197,16 @@ public class Weapon_Melee : MonoBehaviour, IWeapon
 	private void UpdateMelee()
 	{
 		// The first damage tick comes after MeleeDamageDelay, and later ticks come every
-		// actualFireRate seconds. Every collider found at the start of the swing is hit, even ones
-		// outside the cone.
+		// actualFireRate seconds. Of the colliders found at the start of the swing, only the ones
+		// inside the cone are hit.
 		if(meleeDamageTimer <= 0)
 		{
 			meleeDamageTimer = actualFireRate;
 			
 			foreach(Collider hit in hitColliders)
 			{
-				MeleeAttack(hit);
+				if(Vector3.Angle(_myTransform.root.forward, hit.transform.position - _myTransform.root.position) < MeleeAngle)
+					MeleeAttack(hit);
 				
 				if(!audio.isPlaying)
 				{
@@ -237,15 +241,15 @@ public class Weapon_Melee : MonoBehaviour, IWeapon
 			IEnemy enemy = _damagedEnemies.Dequeue();
 			int damage = (int)(MeleeDamage*DamageModifier);
 			enemy.HealthScript.AdjustCurrentHealth(-damage);
-			// This counts a kill when the remaining health, minus the damage once more, falls to
-			// MeleeDamage or below.
-			if(enemy.HealthScript.CurHealth-damage <= MeleeDamage)
+			// This counts a kill when the hit killed the enemy: a kill deactivates it (and already
+			// restores its health for the next spawn).
+			if(!enemy.GameObj.activeSelf)
 			{
 				LevelStats.EnemiesKilledWithHandbag++;
 			}
 			enemy.ControllerScript.MeleeHit = true;
-			// The push direction is the hit position minus a unit vector, normalized.
-			enemy.HealthScript.ApplyHitForce((hit.transform.position - _myTransform.forward).normalized * MeleeForce);
+			// The push direction points from the handbag to the hit enemy, normalized.
+			enemy.HealthScript.ApplyHitForce((hit.transform.position - _myTransform.position).normalized * MeleeForce);
 			enemy.HealthScript.SetHitPoint(hit.transform.position);
 			enemy.HealthScript.Headshot = false;
 		}

@@ -178,7 +178,8 @@ public class Weapon_Minigun : MonoBehaviour, IWeapon
     void LateUpdate()
     {
         // Flash and looping sound are shown only on the frame a shot was fired. While firing stays
-        // continuous the loop keeps playing, and it stops once a frame passes without a shot.
+        // continuous the loop keeps playing without restarting, and a frame without a shot lets
+        // its current pass end.
         if (lastFrameShot == Time.frameCount)
         {
             MuzzleFlash.eulerAngles = new Vector3(MuzzleFlash.eulerAngles.x, MuzzleFlash.eulerAngles.y, Random.Range(0.0f, 359.0f));
@@ -187,7 +188,8 @@ public class Weapon_Minigun : MonoBehaviour, IWeapon
 
             if (audio)
             {
-                audio.Play();
+                if (!audio.isPlaying)
+                    audio.Play();
                 audio.loop = true;
             }
         }
@@ -415,14 +417,13 @@ public class Weapon_Minigun : MonoBehaviour, IWeapon
         if(CurrentAmmo <= 0)
             LevelStats.AmmoDepleted = true;
         
-        // count is a percentage of MaxAmmo. At 25 the divisor is int(4), so 500/4=125 rounds are
-        // added. A count above 100 makes the divisor 0 and throws; a count of 0 gives
-        // int(infinity), which is undefined.
-        CurrentAmmo += MaxAmmo / (int)(100f / count);
+        // count is a percentage of MaxAmmo: 25 adds 500*25/100=125 rounds and 30 adds 150;
+        // fractions of a round are dropped.
+        CurrentAmmo += (int)(MaxAmmo * count / 100f);
         
-        // The refill ratio is taken before the clamp below, so it can exceed 1.
+        // The refill ratio is taken before the clamp below, so it is capped at 1 here.
         if(LevelStats.AmmoDepleted)
-            LevelStats.AmmoRefillProgress = (float)CurrentAmmo / (float)MaxAmmo;
+            LevelStats.AmmoRefillProgress = (float)Mathf.Min(CurrentAmmo, MaxAmmo) / (float)MaxAmmo;
 
         if(CurrentAmmo > MaxAmmo)
             CurrentAmmo = MaxAmmo;

@@ -427,13 +427,13 @@ public class Weapon_Pistol : MonoBehaviour, IWeapon
         if(CurrentAmmo <= 0)
             LevelStats.AmmoDepleted = true;
         
-        // count is a percentage of MaxAmmo: 50 gives 500/2=250 rounds. A count above 100 makes the
-        // divisor 0 and throws.
-        CurrentAmmo += MaxAmmo / (int)(100f / count);
+        // count is a percentage of MaxAmmo: 50 gives 500*50/100=250 rounds and 60 gives 300;
+        // fractions of a round are dropped.
+        CurrentAmmo += (int)(MaxAmmo * count / 100f);
         
-        // The ratio is computed before clamping, so it can read above 1.
+        // The ratio is computed before clamping, so it is capped at 1 here.
         if(LevelStats.AmmoDepleted)
-            LevelStats.AmmoRefillProgress = (float)CurrentAmmo / (float)MaxAmmo;
+            LevelStats.AmmoRefillProgress = (float)Mathf.Min(CurrentAmmo, MaxAmmo) / (float)MaxAmmo;
 
         if(CurrentAmmo > MaxAmmo)
             CurrentAmmo = MaxAmmo;

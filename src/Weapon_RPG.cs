@@ -216,13 +216,13 @@ public class Weapon_RPG : MonoBehaviour, IWeapon
         if(CurrentAmmo <= 0)
             LevelStats.AmmoDepleted = true;
         
-        // count is a percentage of MaxAmmo: 50 gives 20/2=10 rockets. Integer division drops
-        // fractions, so 30 gives 20/3=6. A count above 100 divides by zero.
-        CurrentAmmo += MaxAmmo / (int)(100f / count);
+        // count is a percentage of MaxAmmo: 50 gives 20*50/100=10 rockets. Fractions of a rocket
+        // are dropped, so 30 gives 6.
+        CurrentAmmo += (int)(MaxAmmo * count / 100f);
         
-        // Computed before the clamp, so the ratio can exceed 1.
+        // Computed before the clamp, so the ratio is capped at 1 here.
         if(LevelStats.AmmoDepleted)
-            LevelStats.AmmoRefillProgress = (float)CurrentAmmo / (float)MaxAmmo;
+            LevelStats.AmmoRefillProgress = (float)Mathf.Min(CurrentAmmo, MaxAmmo) / (float)MaxAmmo;
 
         if(CurrentAmmo > MaxAmmo)
             CurrentAmmo = MaxAmmo;

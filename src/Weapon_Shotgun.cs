@@ -406,14 +406,14 @@ public class Weapon_Shotgun : MonoBehaviour, IWeapon {
 			LevelStats.AmmoDepleted = true;
 		}
 
-		// count is a percent of MaxAmmo: 5 percent of 500 gives 500 / 20 = 25. The division is
-		// integer, so percents that do not divide 100 evenly round the divisor down.
-		CurrentAmmo += MaxAmmo / (int)(100f / count);
+		// count is a percent of MaxAmmo: 5 percent of 500 gives 500 * 5 / 100 = 25. Fractions of a
+		// round are dropped.
+		CurrentAmmo += (int)(MaxAmmo * count / 100f);
 
 		if (LevelStats.AmmoDepleted) {
 			// Refill progress is only tracked once ammo has run out at least once, and it is read
-			// before the clamp to MaxAmmo.
-			LevelStats.AmmoRefillProgress = (CurrentAmmo / (float)MaxAmmo);
+			// before the clamp to MaxAmmo, so it is capped at 1 here.
+			LevelStats.AmmoRefillProgress = (Mathf.Min(CurrentAmmo, MaxAmmo) / (float)MaxAmmo);
 		}
 
 		if (CurrentAmmo > MaxAmmo) {

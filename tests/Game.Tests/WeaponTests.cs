@@ -210,6 +210,44 @@ public class WeaponTests : TestBase
     }
 
     [Fact]
+    public void J28_HandbagHitsOnlyInItsCone_PushesAway_CountsOnlyKills_AimCancelsTheSwing()
+    {
+        Level("Weapon_Pistol");
+        EngineLoop.Run(1f);
+        player.transform.position = new Vector3(20f, 0f, 0f);
+        var front = Target(new Vector3(20f, 0f, 1.2f), "Swat", 8);
+        var behind = Target(new Vector3(20f, 0f, -1.2f));
+        var manager = player.GetComponent<PlayerManager>();
+        var pistol = Assert.IsType<Weapon_Pistol>(manager.ActiveWeapon);
+        pistol.CurrentAmmo = 0; // only the handbag hurts
+        var fire = HudParts.Get<Transform>("FireButton").gameObject;
+        var aim = HudParts.Get<Transform>("AimButton").gameObject;
+        fire.SendMessage("OnPress", true);
+        EngineLoop.Frame();
+        EngineLoop.Frame();
+        Assert.IsType<Weapon_Melee>(manager.ActiveWeapon);
+        Part.Tap(aim); // aiming before the swing lands cancels it
+        EngineLoop.Frame();
+        fire.SendMessage("OnPress", false);
+        Assert.Same(pistol, manager.ActiveWeapon);
+        Part.Tap(aim);
+        EngineLoop.Run(1f);
+        Assert.Equal(8, front.CurHealth);
+
+        fire.SendMessage("OnPress", true);
+        EngineLoop.Run(0.7f);
+        Assert.Equal(3, front.CurHealth);
+        Assert.Equal(100, behind.CurHealth);
+        Assert.Equal(0, LevelStats.EnemiesKilledWithHandbag);
+        Assert.True(Vector3.Angle(Vector3.forward, front.HitForce) < 10f, "pushed away from the player: " + front.HitForce);
+        EngineLoop.Run(0.7f);
+        Assert.False(front.gameObject.activeSelf);
+        fire.SendMessage("OnPress", false);
+        Assert.Equal(1, LevelStats.EnemiesKilledWithHandbag);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void J29_DroppedAmmoPackRefillsGunsWhenWalkedInto()
     {
         Level("Weapon_Pistol", "Weapon_AK");
@@ -231,6 +269,13 @@ public class WeaponTests : TestBase
         Assert.True(LevelStats.AmmoDepleted);
         Assert.Equal("3", HudParts.Get<UILabel>("AmmoDisplay").text);
         Assert.True(iTweenEvent.GetEvent(player.transform.Find("PickupRing").gameObject, "scale").played);
+
+        ak.CurrentAmmo = 110; // a 30 percent pack: 30 percent of each gun, the refill progress at most full
+        pack.AmmoCountPercent = 30f;
+        pack.PickupPack();
+        Assert.Equal(3 + 60 * 30 / 100, pistol.CurrentAmmo);
+        Assert.Equal(120, ak.CurrentAmmo);
+        Assert.Equal(1f, LevelStats.AmmoRefillProgress);
         Assert.Empty(EngineLoop.Errors);
     }
 
