@@ -128,6 +128,17 @@ public class PlayerTests : TestBase
         Assert.Equal(0, selection.WeaponSlotID);
         Assert.IsType<Weapon_Pistol>(manager.ActiveWeapon);
         Assert.Empty(EngineLoop.Errors);
+
+        EngineLoop.Reset(); // no weapon in slot 0: nothing is selected at start, the button selects the next slot
+        PlayerPrefs.SetString("weapon_slot_1_weapon", "Weapon_Minigun");
+        player = PlayerParts.Player(Vector3.zero);
+        player.GetComponent<WeaponSelection>().weaponSlots[0].WeaponPrefab = null;
+        EngineLoop.Run(1f);
+        Assert.Empty(EngineLoop.Errors);
+        Part.Tap(HudParts.Get<Transform>("WeaponButton").gameObject);
+        EngineLoop.Run(0.6f);
+        Assert.IsType<Weapon_Minigun>(player.GetComponent<PlayerManager>().ActiveWeapon);
+        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]

@@ -109,6 +109,13 @@ public class WeaponTests : TestBase
         Assert.Equal(0, minigun.CurrentAmmo);
         Assert.Equal(rounds + 3, LevelStats.RoundsShot);
         Assert.Equal("0", HudParts.Get<UILabel>("AmmoDisplay").text);
+
+        minigun.CurrentAmmo = minigun.MaxAmmo; // its 1 s loop sound runs on through the shots, not restarted by each
+        minigun.audio.clip = new AudioClip { name = "minigunLoop" };
+        Hold(1.5f);
+        Assert.True(minigun.audio.isPlaying);
+        EngineLoop.Run(0.75f);
+        Assert.False(minigun.audio.isPlaying);
         Assert.Empty(EngineLoop.Errors);
     }
 
