@@ -70,9 +70,10 @@ public class FireButton : MonoBehaviour
 
         }//end if
 
-        // Exposes the press state to other scripts.
+        // Exposes the press state to other scripts. No weapon is active until the first one has
+        // switched in, half a second into the level.
         this.MessageActive = messageActive;
-        if ( messageActive )
+        if ( messageActive && playerManager.ActiveWeapon != null )
         {
             playerManager.ActiveWeapon.Fire();
         } //end if

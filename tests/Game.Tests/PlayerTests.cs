@@ -134,6 +134,10 @@ public class PlayerTests : TestBase
         player = PlayerParts.Player(Vector3.zero);
         player.GetComponent<WeaponSelection>().weaponSlots[0].WeaponPrefab = null;
         EngineLoop.Run(1f);
+        var fire = HudParts.Get<Transform>("FireButton").gameObject; // held with no weapon to fire
+        fire.SendMessage("OnPress", true);
+        EngineLoop.Frame();
+        fire.SendMessage("OnPress", false);
         Assert.Empty(EngineLoop.Errors);
         Part.Tap(HudParts.Get<Transform>("WeaponButton").gameObject);
         EngineLoop.Run(0.6f);
