@@ -24,7 +24,8 @@ public class ArmorSlot : MonoBehaviour
 				GameObject instance = Instantiate(ArmorPrefab, transform.position, transform.rotation) as GameObject;
 	            instance.transform.parent = transform;	
 	            ArmorScript = instance.GetComponent<PlayerArmor>();	
-				ArmorScript.ArmorBar = hudArmorBar;
+				if (ArmorScript != null)
+					ArmorScript.ArmorBar = hudArmorBar;
 			}
 
 			// This runs for every prefab in the list, so PlayerHealth gets the armor on the first

@@ -47,10 +47,9 @@ public class ExplosionSimple : MonoBehaviour
     {
         foreach (Collider hit in colliders)
         {
-            // A collider destroyed since the overlap test stops the loop, so the remaining
-            // colliders take no damage and this object is not destroyed here.
+            // A collider destroyed since the overlap test is skipped; the rest still take damage.
             if (!hit)
-                yield break;
+                continue;
 
             Vector3 closestPoint = hit.collider.ClosestPointOnBounds(explosionPosition);
             float distance = Vector3.Distance(closestPoint, explosionPosition);

@@ -142,9 +142,8 @@ public class PlayerHealth : MonoBehaviour
         }
 
         if (curHealth > maxHealth) { curHealth = maxHealth; }
-        // Kill runs only when health drops below zero. A hit that lands exactly on zero leaves the
-        // player alive with zero health.
-        if (curHealth < 0) { curHealth = 0; Kill(); }
+        // Kill runs once health reaches zero or drops below it.
+        if (curHealth <= 0) { curHealth = 0; Kill(); }
     }
 
     private void Kill() { Kill(5f); }
@@ -190,7 +189,7 @@ public class PlayerHealth : MonoBehaviour
         gameObject.SetActive(false);
         // Camera.main is read here, after the player object is deactivated.
         deathCamera.EnableCamera(Camera.main.transform);
-        deathCamera.target = Ragdoll.transform;
+        deathCamera.target = Ragdoll != null ? Ragdoll.transform : myTransform;
     }
     #endregion
 

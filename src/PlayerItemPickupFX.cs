@@ -43,10 +43,12 @@ public class PlayerItemPickupFX : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The pickup amount is ignored. Every pickup replays the scale and fade tweens from the start.
+	/// The pickup amount is ignored. Every pickup restarts the timer and replays the scale and fade
+	/// tweens from the start.
 	/// </summary>
 	private void OnPickup(float i)
 	{
+		timer = 0;
 		PickupRing.SetActiveRecursively(true);
 		iTweenEvent.GetEvent(PickupRing, "scale").Play();
 		iTweenEvent.GetEvent(PickupRing, "fade").Play();

@@ -43,7 +43,8 @@ public class Player_DeathCamera : MonoBehaviour
 
 
     /// <summary>
-    /// Keeps the camera pointed at target every frame. PlayerHealth sets target to the ragdoll.
+    /// Keeps the camera pointed at target every frame. PlayerHealth sets target to the ragdoll, or
+    /// to the player when there is none.
     /// </summary>
     private void Update()
     {

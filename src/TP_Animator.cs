@@ -266,7 +266,7 @@ public class TP_Animator : MonoBehaviour
         if (controllerScript.controller.velocity.magnitude < 4)
         {
             MeshTransform.animation.CrossFade("walkBackward");
-            MeshTransform.animation["walkBackward"].speed = ((controllerScript.controller.velocity.magnitude / motorScript.ForwardSpeed) * 5f);
+            MeshTransform.animation["walkBackward"].speed = ((controllerScript.controller.velocity.magnitude / motorScript.BackwardSpeed) * 5f);
         }
         else
         {

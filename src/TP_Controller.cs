@@ -86,9 +86,8 @@ public class TP_Controller : MonoBehaviour
         }
 
 
-        // Uses the fixed timestep inside Update, so the distance depends on that setting and not
-        // on frame time.
-        LevelStats.DistanceTravelled += (controller.velocity.magnitude * Time.fixedDeltaTime * 0.5f);
+        // Scaled by the frame time, so the distance follows the real travel at any frame rate.
+        LevelStats.DistanceTravelled += (controller.velocity.magnitude * Time.deltaTime * 0.5f);
         // Must run after MoveVector is set from input, because TP_Motor picks its speed from the
         // resulting direction.
         animationScript.DetermineMoveDirection();

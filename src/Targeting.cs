@@ -170,6 +170,8 @@ public class Targeting : MonoBehaviour
 	void CheckShootingCone()
 	{
 		Collider[] cols = Physics.OverlapSphere(myTransform.position, 30f, EnemyLayers);
+		// Enemies that left the sphere or were destroyed drop off the list.
+		targetEnemyList.RemoveAll(t => !System.Array.Exists(cols, c => c.transform == t));
 		// Starts above the 30 unit overlap radius, so any listed enemy can win.
 		float curDist = 50f;
 		
@@ -191,8 +193,7 @@ public class Targeting : MonoBehaviour
 			
 			if (targetEnemyList != null && targetEnemyList.Count > 0)
 			{
-				// The nearest listed enemy becomes the target; entries that left the sphere are
-				// never removed here, so they can still be picked.
+				// The nearest listed enemy becomes the target.
 				foreach(Transform transf in targetEnemyList)
 	            {
 	                float clickDist = Vector3.Distance(myTransform.position, transf.position);

@@ -13,12 +13,12 @@ public class Tutorial_PlayerArmorSlot : ArmorSlot
         GameObject newArmor = Instantiate(ArmorPrefab, transform.position, transform.rotation) as GameObject;
         newArmor.transform.parent = transform;
         ArmorScript = newArmor.GetComponent<PlayerArmor>();
-        // ArmorScript is used here before the null check below, so an armor prefab without
-        // PlayerArmor throws at this line.
-        ArmorScript.ArmorBar = hudArmorBar;
-
+        // An armor prefab without PlayerArmor gets no bar and leaves the player's armor as it was.
         if (ArmorScript != null)
+        {
+            ArmorScript.ArmorBar = hudArmorBar;
             _playerHealth.Armor = ArmorScript;
+        }
     }
 
     private void Start()

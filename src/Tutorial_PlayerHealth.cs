@@ -94,8 +94,8 @@ public class Tutorial_PlayerHealth : PlayerHealth {
         if (curHealth > maxHealth)
             curHealth = maxHealth;
 
-        // Death needs health below zero, so reaching exactly zero does not kill.
-        if (curHealth < 0)
+        // Death comes once health reaches zero or drops below it.
+        if (curHealth <= 0)
         {
             curHealth = 0;
             Kill();
@@ -154,8 +154,8 @@ public class Tutorial_PlayerHealth : PlayerHealth {
         gameObject.SetActive(false);
 
         deathCamera.EnableCamera(Camera.main.transform);
-        // Reads Ragdoll.transform even when Ragdoll is null.
-        deathCamera.target = Ragdoll.transform;
+        // Without a ragdoll the camera looks at where the player fell.
+        deathCamera.target = Ragdoll != null ? Ragdoll.transform : myTransform;
 
     }
 

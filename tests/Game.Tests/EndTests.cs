@@ -96,6 +96,22 @@ public class EndTests : TestBase
     }
 
     [Fact]
+    public void J38_HitToExactlyZeroKills_WithoutRagdollTheDeathCameraLooksAtThePlayer_GameOver()
+    {
+        var player = PlayLevel();
+        var health = PlayerHealth.Instance;
+        health.Ragdoll = null;
+        health.AdjustCurrentHealth(-(int)health.Armor.CurArmor);
+        health.AdjustCurrentHealth(-health.curHealth);
+        Assert.False(player.activeSelf);
+        Assert.Equal(GameState.GameOver, PlayerManager.State);
+        Assert.Same(player.transform, health.deathCamera.target);
+        EngineLoop.Run(5.1f);
+        Assert.True(GameOver_Menu.Instance.MenuObjects[0].activeSelf);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void J39_PauseMenu_OpenOrAppPause_CloseResumes_MainMenuEndsThroughDeath()
     {
         var player = PlayLevel();
@@ -166,8 +182,15 @@ public class EndTests : TestBase
         TouchAt(480, 320);
         var health = PlayerHealth.Instance;
         Assert.IsType<Tutorial_PlayerHealth>(health);
+        var armor = health.Armor; // an armour prefab without PlayerArmor leaves it in place
+        var slot = Part.New("BareArmorSlot");
+        Part.Add<Tutorial_PlayerArmorSlot>(slot, a => a.ArmorPrefab = Part.Prefab("Armor_Bare"));
+        Part.Activate(slot);
+        Assert.Same(armor, health.Armor);
         health.AdjustCurrentHealth(-100000);
-        health.AdjustCurrentHealth(-100000);
+        health.Ragdoll = null; // no ragdoll, and a hit that leaves exactly zero health
+        health.AdjustCurrentHealth(-health.curHealth);
+        Assert.Same(health.transform, health.deathCamera.target);
         var manager = Object.FindObjectOfType<Tutorial_Manager>();
         EngineLoop.Run(4.9f);
         Assert.False(manager.popupPanel.activeSelf);

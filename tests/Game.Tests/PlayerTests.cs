@@ -20,7 +20,13 @@ public class PlayerTests : TestBase
         Assert.True(p.x > 5f && Mathf.Abs(p.z) < 1.5f, "moved along the camera's yaw (+x): " + p);
         Assert.InRange(player.transform.eulerAngles.y, 85f, 95f);
         Assert.True(player.transform.Find("Mesh").animation.IsPlaying("runForward"));
-        Assert.True(LevelStats.DistanceTravelled > 0f);
+        Assert.Equal(p.magnitude * 0.5, LevelStats.DistanceTravelled, 0.3); // half the ground covered, at any frame time
+        Input.SetTouches(T(0, 100, 80, TouchPhase.Moved)); // pulled a little back: a slow walk backward
+        EngineLoop.Run(0.5f);
+        var motor = player.GetComponent<TP_Motor>();
+        var anim = player.transform.Find("Mesh").animation;
+        Assert.True(anim.IsPlaying("walkBackward"));
+        Assert.Equal(player.GetComponent<CharacterController>().velocity.magnitude / motor.BackwardSpeed * 5f, anim["walkBackward"].speed, 3);
 
         Input.SetTouches(T(0, 100, 100, TouchPhase.Ended), T(1, 700, 300, TouchPhase.Began));
         EngineLoop.Frame();
@@ -92,6 +98,11 @@ public class PlayerTests : TestBase
         Assert.Equal("ArmorSlot", armor.transform.parent.name);
         Assert.Equal(100, armor.MaxArmor);
         Assert.Same(HudParts.Get<UISlider>("ArmorBar"), armor.ArmorBar);
+        PlayerPrefs.SetString("armor_slot_armor", "Armor_Bare"); // a saved armour whose prefab has no PlayerArmor
+        var slot = Part.New("ArmorSlot2");
+        Part.Add<ArmorSlot>(slot, a => a.ArmorPrefabs = new[] { Part.Prefab("Armor_Bare") });
+        Part.Activate(slot);
+        Assert.Same(armor, PlayerHealth.Instance.Armor);
         Assert.Empty(EngineLoop.Errors);
     }
 

@@ -76,6 +76,14 @@ public class WeaponTests : TestBase
         EngineLoop.Frame();
         Assert.Same(far.gameObject, targeting.TargetEnemy.GameObj);
         Assert.True(HudParts.Get<UISprite>("Crosshair").enabled);
+
+        Part.Tap(HudParts.Get<Transform>("AimButton").gameObject);
+        EngineLoop.Frame();
+        Assert.NotNull(targeting.targetTransform);
+        far.transform.position = new Vector3(0f, 0f, 45f); // both walk out of the 30-unit reach, the one behind stays
+        hidden.transform.position = new Vector3(2f, 0f, 45f);
+        EngineLoop.Frame();
+        Assert.Null(targeting.targetTransform);
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -151,6 +159,9 @@ public class WeaponTests : TestBase
         Level("Weapon_RPG");
         EngineLoop.Run(1f);
         var hit = Target(new Vector3(0f, 0f, 12f), "Swat", 500);
+        var crate = Part.Activate(Part.New("Crate")); // in the blast, gone before its turn comes
+        Part.Add<BoxCollider>(crate);
+        crate.transform.position = new Vector3(-2f, 0.5f, 12f);
         var near = Target(new Vector3(2.5f, 0f, 12f), "Swat", 500);
         var far = Target(new Vector3(12f, 0f, 12f), "Swat", 500);
         var rpg = Assert.IsType<Weapon_RPG>(player.GetComponent<PlayerManager>().ActiveWeapon);
@@ -162,12 +173,16 @@ public class WeaponTests : TestBase
         EngineLoop.Run(0.1f);
         Assert.InRange(rocket.transform.position.z, 2f, 6f);
         Assert.Equal(hit.MaxHealth, hit.CurHealth);
-        EngineLoop.Run(0.5f);
+        for (int i = 0; i < 30 && !Object.FindObjectOfType<ExplosionSimple>(); i++) EngineLoop.Frame();
+        Object.Destroy(crate);
+        EngineLoop.Run(0.4f);
         Assert.False(rocket.gameObject.activeSelf);
         Assert.NotNull(Object.FindObjectOfType<ExplosionSimple>());
         Assert.True(hit.CurHealth < hit.MaxHealth);
         Assert.True(near.CurHealth < near.MaxHealth);
         Assert.Equal(far.MaxHealth, far.CurHealth);
+        EngineLoop.Run(1f);
+        Assert.Null(Object.FindObjectOfType<ExplosionSimple>());
         Assert.Equal(1, LevelStats.RoundsShot);
         Assert.Equal("9", HudParts.Get<UILabel>("AmmoDisplay").text);
         Assert.Empty(EngineLoop.Errors);
@@ -231,6 +246,14 @@ public class WeaponTests : TestBase
         Assert.True(LevelStats.AmmoDepleted);
         Assert.Equal("3", HudParts.Get<UILabel>("AmmoDisplay").text);
         Assert.True(iTweenEvent.GetEvent(player.transform.Find("PickupRing").gameObject, "scale").played);
+        var ring = player.transform.Find("PickupRing").gameObject;
+        AmmoPickupController.Instance.SpawnRandomPack(player.transform.position + new Vector3(0f, 0f, 2f)); // two packs in a row:
+        AmmoPickupController.Instance.SpawnRandomPack(player.transform.position + new Vector3(0f, 0f, 4f)); // the ring's time restarts
+        for (int i = 0; i < 60 && AmmoPickupController.Instance.AmmoPacks.Any(p => p.Spawned); i++) EngineLoop.Frame();
+        EngineLoop.Run(0.3f);
+        Assert.True(ring.activeSelf);
+        EngineLoop.Run(0.3f);
+        Assert.False(ring.activeSelf);
         Assert.Empty(EngineLoop.Errors);
     }
 
