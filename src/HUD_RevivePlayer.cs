@@ -145,8 +145,11 @@ public class HUD_RevivePlayer : MonoBehaviour
 
         PlayerManager.State = GameState.Play;
         PlayerHealth.Instance.YouDied.enabled = false;
-        PlayerHealth.Instance.Ragdoll.gameObject.SetActive(false);
-        PlayerHealth.Instance.Ragdoll.enabled = false;
+        if (PlayerHealth.Instance.Ragdoll != null)
+        {
+            PlayerHealth.Instance.Ragdoll.gameObject.SetActive(false);
+            PlayerHealth.Instance.Ragdoll.enabled = false;
+        }
         PlayerHealth.Instance.MainCam.enabled = true;
         PlayerHealth.Instance.deathCamera.DisableCamera();
         PlayerHealth.Instance.MainCam.GetComponent<AudioListener>().enabled = true;

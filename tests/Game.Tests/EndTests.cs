@@ -96,8 +96,9 @@ public class EndTests : TestBase
     }
 
     [Fact]
-    public void J38_HitToExactlyZeroKills_WithoutRagdollTheDeathCameraLooksAtThePlayer_GameOver()
+    public void J38_HitToExactlyZeroKills_WithoutRagdollTheDeathCameraLooksAtThePlayer_ReviveBringsItBack()
     {
+        PlayerPrefs.SetInt("revive_equiped", 1);
         var player = PlayLevel();
         var health = PlayerHealth.Instance;
         health.Ragdoll = null;
@@ -106,8 +107,10 @@ public class EndTests : TestBase
         Assert.False(player.activeSelf);
         Assert.Equal(GameState.GameOver, PlayerManager.State);
         Assert.Same(player.transform, health.deathCamera.target);
-        EngineLoop.Run(5.1f);
-        Assert.True(GameOver_Menu.Instance.MenuObjects[0].activeSelf);
+        Part.Tap(Object.FindObjectOfType<HUD_RevivePlayer>().RevivePlayerButton.gameObject);
+        Assert.True(player.activeSelf);
+        Assert.Equal(GameState.Play, PlayerManager.State);
+        Assert.Equal(health.maxHealth, health.curHealth);
         Assert.Empty(EngineLoop.Errors);
     }
 
