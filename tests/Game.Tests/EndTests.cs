@@ -101,6 +101,25 @@ public class EndTests : TestBase
     }
 
     [Fact]
+    public void J38_HitToExactlyZeroKills_WithoutRagdollTheDeathCameraLooksAtThePlayer_ReviveBringsItBack()
+    {
+        PlayerPrefs.SetInt("revive_equiped", 1);
+        var player = PlayLevel();
+        var health = PlayerHealth.Instance;
+        health.Ragdoll = null;
+        health.AdjustCurrentHealth(-(int)health.Armor.CurArmor);
+        health.AdjustCurrentHealth(-health.curHealth);
+        Assert.False(player.activeSelf);
+        Assert.Equal(GameState.GameOver, PlayerManager.State);
+        Assert.Same(player.transform, health.deathCamera.target);
+        Part.Tap(Object.FindObjectOfType<HUD_RevivePlayer>().RevivePlayerButton.gameObject);
+        Assert.True(player.activeSelf);
+        Assert.Equal(GameState.Play, PlayerManager.State);
+        Assert.Equal(health.maxHealth, health.curHealth);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void J39_PauseMenu_OpenOrAppPause_CloseResumes_MainMenuEndsThroughDeath()
     {
         var player = PlayLevel();
@@ -171,8 +190,15 @@ public class EndTests : TestBase
         TouchAt(480, 320);
         var health = PlayerHealth.Instance;
         Assert.IsType<Tutorial_PlayerHealth>(health);
+        var armor = health.Armor; // an armour prefab without PlayerArmor leaves it in place
+        var slot = Part.New("BareArmorSlot");
+        Part.Add<Tutorial_PlayerArmorSlot>(slot, a => a.ArmorPrefab = Part.Prefab("Armor_Bare"));
+        Part.Activate(slot);
+        Assert.Same(armor, health.Armor);
         health.AdjustCurrentHealth(-100000);
-        health.AdjustCurrentHealth(-100000);
+        health.Ragdoll = null; // no ragdoll, and a hit that leaves exactly zero health
+        health.AdjustCurrentHealth(-health.curHealth);
+        Assert.Same(health.transform, health.deathCamera.target);
         var manager = Object.FindObjectOfType<Tutorial_Manager>();
         EngineLoop.Run(4.9f);
         Assert.False(manager.popupPanel.activeSelf);
