@@ -165,7 +165,7 @@ public class EnemyController_Melee : EnemyController {
       LastKnownPlayerPosition = playerManager.transform.position;
       hearingScript.NotifyEnemies(LastKnownPlayerPosition);
 
-      if (Vector3.Distance(moveScript.Target, transform.position) <= AttackDistance) {
+      if (Vector3.Distance(LastKnownPlayerPosition, transform.position) <= AttackDistance) {
         ExitState_Wander(new FState(EnterState_AttackPlayer));
       } else {
         ExitState_Wander(new FState(EnterState_FollowPlayer));
@@ -205,9 +205,10 @@ public class EnemyController_Melee : EnemyController {
     }
 
     // This runs after the visibility check, so a critical hit overrides the follow target set
-    // above, but the melee check below still overrides it.
+    // above and returns at once: no later check in this frame replaces it.
     if (HealthScript.IsCriticalHit) {
       ExitState_FollowPlayer(new FState(EnterState_Hit));
+      return;
     }
 
     if (Vector3.Distance(moveScript.Target, _myTransform.position) <= AttackDistance) {
@@ -262,6 +263,7 @@ public class EnemyController_Melee : EnemyController {
 
     if (HealthScript.IsCriticalHit) {
       ExitState_Move(new FState(EnterState_Hit));
+      return;
     }
 
     // Switches to the player only when the player is nearer than the objective being walked to.
@@ -293,6 +295,7 @@ public class EnemyController_Melee : EnemyController {
   void State_AttackPlayer() {
     if (HealthScript.IsCriticalHit) {
       ExitState_AttackPlayer(new FState(EnterState_Hit));
+      return;
     }
 
     Quaternion targetRotation = Quaternion.LookRotation(CurrentTarget.position - transform.position);
@@ -336,6 +339,7 @@ public class EnemyController_Melee : EnemyController {
   void State_AttackTarget() {
     if (HealthScript.IsCriticalHit) {
       ExitState_AttackTarget(new FState(EnterState_Hit));
+      return;
     }
 
     if (visionScript.TargetVisible || HealthScript.IsHit) {
@@ -366,6 +370,7 @@ public class EnemyController_Melee : EnemyController {
   void State_MeleeAttack() {
     if (HealthScript.IsCriticalHit) {
       ExitState_MeleeAttack(new FState(EnterState_Hit));
+      return;
     }
 
     Quaternion targetRotation = Quaternion.LookRotation(CurrentTarget.position - transform.position);
@@ -449,7 +454,7 @@ public class EnemyController_Melee : EnemyController {
 
     if (activeSpawner == null) {
       Debug.Log(transform.name + " no spawner found! t: " + Time.time);
-      EnterState_Spawn();
+      Invoke("SetStateToSpawn", 0f);
       return;
     }
 

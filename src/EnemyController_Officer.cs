@@ -75,7 +75,7 @@ public class EnemyController_Officer : EnemyController
 		activeSpawner = null;
 		// Stays inactive until the first spawn.
 		GameObj.SetActive(false);
-		shootingConeMask = GameObj.layer;
+		shootingConeMask = 1 << GameObj.layer;
 		
 		TargetObjectiveHealth[] go = (TargetObjectiveHealth[])FindObjectsOfType(typeof(TargetObjectiveHealth));
 		Targets = new List<Transform>();
@@ -199,7 +199,7 @@ public class EnemyController_Officer : EnemyController
 			LastKnownPlayerPosition = playerManager.transform.position;
 			hearingScript.NotifyEnemies(LastKnownPlayerPosition);
 			
-			if (Vector3.Distance(moveScript.Target, _myTransform.position) <= AttackDistance)
+			if (Vector3.Distance(LastKnownPlayerPosition, _myTransform.position) <= AttackDistance)
 			{
 				ExitState_Wander(EnterState_AttackPlayer);
 			}
@@ -251,6 +251,7 @@ public class EnemyController_Officer : EnemyController
 		if (HealthScript.IsCriticalHit)
 		{
 			ExitState_FollowPlayer(EnterState_Hit);
+			return;
 		}
 		
 		if (Vector3.Distance(moveScript.Target, _myTransform.position) <= AttackDistance)
@@ -315,6 +316,7 @@ public class EnemyController_Officer : EnemyController
 		if (HealthScript.IsCriticalHit)
 		{
 			ExitState_Move(EnterState_Hit);
+			return;
 
 		}
 		
@@ -359,6 +361,7 @@ public class EnemyController_Officer : EnemyController
 		if (HealthScript.IsCriticalHit)
 		{
 			ExitState_AttackPlayer(EnterState_Hit);
+			return;
 		}
 		
 		Quaternion rot = Quaternion.LookRotation(playerManager.transform.position - _myTransform.position);
@@ -417,6 +420,7 @@ public class EnemyController_Officer : EnemyController
 		if (HealthScript.IsCriticalHit)
 		{
 			ExitState_AttackTarget(EnterState_Hit);
+			return;
 		}
 		
 		if (visionScript.TargetVisible || HealthScript.IsHit)
@@ -582,15 +586,15 @@ public class EnemyController_Officer : EnemyController
 	{
 		if (!Physics.Raycast(new Ray(transform.position, transform.right), 4.0f))
 		{
-			moveScript.Target = transform.right * 4;
+			moveScript.Target = transform.position + transform.right * 4;
 		}
 		else if (!Physics.Raycast(new Ray(transform.position, -transform.right), 4.0f))
 		{
-			moveScript.Target = -transform.right * 4;
+			moveScript.Target = transform.position - transform.right * 4;
 		}
 		else
 		{
-			moveScript.Target = transform.forward * 2.0f;	
+			moveScript.Target = transform.position + transform.forward * 2.0f;	
 		}
 		
 		moveScript.MoveToTarget();
@@ -602,11 +606,11 @@ public class EnemyController_Officer : EnemyController
 		var p = transform.position;
 		if (!Physics.Raycast(new Ray(_myTransform.position, _myTransform.right), 4.0f))
 		{
-			p = _myTransform.right * 4;
+			p = _myTransform.position + _myTransform.right * 4;
 		}
 		else if (!Physics.Raycast(new Ray(_myTransform.position, -_myTransform.right), 4.0f))
 		{
-			p = -_myTransform.right * 4;
+			p = _myTransform.position - _myTransform.right * 4;
 		}
 		
 		NavMeshHit hit;

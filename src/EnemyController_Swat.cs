@@ -17,7 +17,7 @@ public class EnemyController_Swat : EnemyController {
 	
 	
 	public float
-		AttackDistance = 2.0f,
+		AttackDistance = 5.0f,
 		StopAttackDistance = 5.0f,
 		TargetAttackDistance = 5.0f,
 		AttackSpeed = 4.0f,
@@ -99,7 +99,7 @@ public class EnemyController_Swat : EnemyController {
 		
 		activeSpawner = null;
 		
-		shootingConeMask = GameObj.layer;
+		shootingConeMask = 1 << GameObj.layer;
 		
 		// Caches the configured speed, because attacking replaces it with AttackSpeed. Exits and
 		// OnDisable restore it.
@@ -209,8 +209,8 @@ public class EnemyController_Swat : EnemyController {
 		if (visionScript.TargetVisible || HealthScript.IsHit) {
 			LastKnownPlayerPosition = playerManager.transform.position;
 			hearingScript.NotifyEnemies(LastKnownPlayerPosition);
-			// Measures distance to the current move target, not to the player.
-			if (Vector3.Distance(moveScript.Target, myTransform.position) <= AttackDistance) {
+			// Measures distance to the player, not to the current move target.
+			if (Vector3.Distance(LastKnownPlayerPosition, myTransform.position) <= AttackDistance) {
 				ExitState_Wander(EnterState_AttackPlayer);
 			}
 			else {
@@ -250,6 +250,7 @@ public class EnemyController_Swat : EnemyController {
 		
 		if (HealthScript.IsCriticalHit) {
 			ExitState_FollowPlayer(EnterState_Hit);
+			return;
 		}
 		
 		if (Vector3.Distance(moveScript.Target, myTransform.position) <= AttackDistance) {
@@ -301,6 +302,7 @@ public class EnemyController_Swat : EnemyController {
 		
 		if (HealthScript.IsCriticalHit) {
 			ExitState_Move(EnterState_Hit);
+			return;
 		}
 
 		// Switches to the player only when seen and nearer than the objective.
@@ -353,6 +355,7 @@ public class EnemyController_Swat : EnemyController {
 	private void State_AttackPlayer() {
 		if (HealthScript.IsCriticalHit) {
 			ExitState_AttackPlayer(EnterState_Hit);
+			return;
 		}
 		
 		reloadTimer -= Time.deltaTime;
@@ -446,6 +449,7 @@ public class EnemyController_Swat : EnemyController {
 	private void State_AttackTarget() {
 		if (HealthScript.IsCriticalHit) {
 			ExitState_AttackTarget(EnterState_Hit);
+			return;
 		}
 		
 		if (visionScript.TargetVisible || HealthScript.IsHit) {
@@ -579,23 +583,23 @@ public class EnemyController_Swat : EnemyController {
 		
 		// Tries 4 units clear to the right first, then to the left, else 2 units forward.
 		if (!Physics.Raycast(new Ray(myTransform.position, myTransform.right), 4f)) {
-			moveScript.Target = myTransform.right * 4f;
+			moveScript.Target = myTransform.position + myTransform.right * 4f;
 		}
 		else if(!Physics.Raycast(new Ray(myTransform.position, -myTransform.right), 4f)) {
-			moveScript.Target = -myTransform.right * 4f;
+			moveScript.Target = myTransform.position - myTransform.right * 4f;
 		}
 		else {
-			moveScript.Target = myTransform.forward * 2f;
+			moveScript.Target = myTransform.position + myTransform.forward * 2f;
 
 		}
 	}
 
 	private void Evade() {
 		if (!Physics.Raycast(new Ray(myTransform.position, myTransform.right), 4f)) {
-			moveScript.Target = myTransform.right * 4f;
+			moveScript.Target = myTransform.position + myTransform.right * 4f;
 		}
 		else if(!Physics.Raycast(new Ray(myTransform.position, -myTransform.right), 4f)) {
-			moveScript.Target = -myTransform.right * 4f;
+			moveScript.Target = myTransform.position - myTransform.right * 4f;
 		}
 	}
 

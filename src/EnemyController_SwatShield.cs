@@ -35,7 +35,7 @@ public class EnemyController_SwatShield : EnemyController
 	
 	bool playerSeenOnLastFrame;
 	
-	public float AttackDistance = 2.0f;
+	public float AttackDistance = 5.0f;
 	public float StopAttackDistance = 5.0f;
 	public float TargetAttackDistance = 5.0f;
 	public float AttackSpeed = 4.0f;
@@ -112,7 +112,7 @@ public class EnemyController_SwatShield : EnemyController
 		
 		activeSpawner = null;
 		
-		shootingConeMask = (LayerMask)GameObj.layer;
+		shootingConeMask = (LayerMask)(1 << GameObj.layer);
 		
 		// The navigation speed is kept so it can be restored after AttackSpeed is applied, both on
 		// leaving attack and on disable.
@@ -267,7 +267,7 @@ public class EnemyController_SwatShield : EnemyController
 			LastKnownPlayerPosition = playerManager.transform.position;
 			hearingScript.NotifyEnemies(LastKnownPlayerPosition);
 			
-			if (Vector3.Distance(moveScript.Target, _myTransform.position) <= AttackDistance)
+			if (Vector3.Distance(LastKnownPlayerPosition, _myTransform.position) <= AttackDistance)
 			{
 				ExitState_Wander(EnterState_AttackPlayer);
 			}
@@ -321,6 +321,7 @@ public class EnemyController_SwatShield : EnemyController
 		if (HealthScript.IsCriticalHit)
 		{
 			ExitState_FollowPlayer(EnterState_Hit);
+			return;
 		}
 		
 		// Near the last known position: attack if the player is visible. Otherwise wanderers give
@@ -390,6 +391,7 @@ public class EnemyController_SwatShield : EnemyController
 		if (HealthScript.IsCriticalHit)
 		{
 			ExitState_Move(EnterState_Hit);
+			return;
 		}
 		
 		// The objective is abandoned when the player is visible and nearer than the objective.
@@ -445,6 +447,7 @@ public class EnemyController_SwatShield : EnemyController
 		if (HealthScript.IsCriticalHit)
 		{
 			ExitState_AttackPlayer(EnterState_Hit);
+			return;
 		}
 		
 		reloadTimer -= Time.deltaTime;
@@ -574,6 +577,7 @@ public class EnemyController_SwatShield : EnemyController
 		if (HealthScript.IsCriticalHit)
 		{
 			ExitState_AttackTarget(EnterState_Hit);
+			return;
 		}
 		
 		if (visionScript.TargetVisible || HealthScript.IsHit)
@@ -732,15 +736,15 @@ public class EnemyController_SwatShield : EnemyController
 		// forward.
 		if (!Physics.Raycast(new Ray(_myTransform.position, _myTransform.right), 4.0f))
 		{
-			moveScript.Target = _myTransform.right * 4.0f;
+			moveScript.Target = _myTransform.position + _myTransform.right * 4.0f;
 		}
 		else if (!Physics.Raycast(new Ray(_myTransform.position, -_myTransform.right), 4.0f))
 		{
-			moveScript.Target = -_myTransform.right * 4.0f;
+			moveScript.Target = _myTransform.position - _myTransform.right * 4.0f;
 		}
 		else
 		{
-			moveScript.Target = _myTransform.forward * 2.0f;
+			moveScript.Target = _myTransform.position + _myTransform.forward * 2.0f;
 		}
 	}
 	
@@ -748,11 +752,11 @@ public class EnemyController_SwatShield : EnemyController
 	{
 		if (!Physics.Raycast(new Ray(_myTransform.position, _myTransform.right), 4.0f))
 		{
-			moveScript.Target = _myTransform.right * 4.0f;
+			moveScript.Target = _myTransform.position + _myTransform.right * 4.0f;
 		}
 		else if (!Physics.Raycast(new Ray(_myTransform.position, -_myTransform.right), 4.0f))
 		{
-			moveScript.Target = -_myTransform.right * 4.0f;
+			moveScript.Target = _myTransform.position - _myTransform.right * 4.0f;
 		}
 	}
 	/// <summary>

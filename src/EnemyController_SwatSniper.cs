@@ -43,7 +43,7 @@ public class EnemyController_SwatSniper : EnemyController
 	{
 		stateMethod = EnterState_SeekPlayer;
 		// Initial look point for SeekPlayer, used until the player has been seen.
-		lastPlayerPosition = transform.forward - transform.up;
+		lastPlayerPosition = transform.position + transform.forward - transform.up;
 	}
 	#endregion
 	
@@ -139,7 +139,7 @@ public class EnemyController_SwatSniper : EnemyController
 	bool CheckPlayerTargeted()
 	{
 		RaycastHit hit;
-		if (Physics.Raycast(Weapon.MuzzleTransform.position, lastPlayerPosition, out hit))
+		if (Physics.Raycast(Weapon.MuzzleTransform.position, lastPlayerPosition - Weapon.MuzzleTransform.position, out hit))
 		{
 			if (hit.collider == playerManager.transform.collider)
 			{

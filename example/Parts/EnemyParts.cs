@@ -84,12 +84,14 @@ public static class EnemyParts
         return spawner;
     }
 
-    /// <summary>The snipers of the level, brought out 3 s after the start and back 10 s after each death.</summary>
+    /// <summary>The snipers of the level, facing its middle (the world origin, where the player starts), brought out 3 s
+    /// after the start and back 10 s after each death.</summary>
     public static EnemySniperManager Snipers(params Vector3[] positions)
     {
         var go = Part.New("EnemySniperManager");
         var snipers = new EnemyController[positions.Length];
         for (int i = 0; i < positions.Length; i++) snipers[i] = Enemy("SwatSniper", positions[i]).GetComponent<EnemyController>();
+        foreach (var s in snipers) s.transform.rotation = Quaternion.LookRotation(new Vector3(-s.transform.position.x, 0f, -s.transform.position.z));
         var manager = Part.Add<EnemySniperManager>(go, m => m.Snipers = snipers);
         Part.Activate(go);
         return manager;
