@@ -357,7 +357,7 @@ public class EnemyTests : TestBase
     {
         Scene(Vector3.zero, 0f);
         var spawner = Object.FindObjectOfType<EnemySpawner>();
-        var enemies = new[] { "Officer", "Swat", "SwatShield" }.Select(k => Spawn(k)).ToArray();
+        var enemies = new[] { "Melee", "Officer", "Swat", "SwatShield" }.Select(k => Spawn(k)).ToArray();
         EngineLoop.Frame();
         spawner.Occupied = true;
         EngineLoop.Run(5.2f);
@@ -365,6 +365,85 @@ public class EnemyTests : TestBase
         spawner.Occupied = false;
         EngineLoop.Run(16f);
         Assert.All(enemies, e => Assert.True(e.gameObject.activeSelf));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    // The player out of sight behind the spawners: the four walk to the objective and attack it. Killed once, they come
+    // back with the hit pause over, so a strong hit turns critical in the frame of the hit: they go straight to Hit, no
+    // later transition of that frame (the hit flag's Follow) replaces it.
+    [Fact]
+    public void CriticalHitWhileAttackingTheObjective_GoesStraightToHit()
+    {
+        Scene(new Vector3(0f, 0f, 60f));
+        EnemyParts.Objective(new Vector3(0f, 0f, 8f), false);
+        var enemies = new[] { "Melee", "Officer", "Swat", "SwatShield" }.Select(k => Spawn(k)).ToArray();
+        foreach (var e in enemies) e.GetType().GetField("DefaultState").SetValue(e, State.Move);
+        Assert.True(Until(() => enemies.All(e => e.State == State.Attack), 10f));
+        foreach (var e in enemies) e.HealthScript.AdjustCurrentHealth(-1000);
+        Assert.True(Until(() => enemies.All(e => e.gameObject.activeSelf && e.State == State.Attack), 15f));
+        foreach (var e in enemies) { e.HealthScript.AdjustCurrentHealth(-1); e.HealthScript.ApplyHitForce(e.transform.forward * -20f); }
+        var seen = enemies.Select(e => new List<State>()).ToArray();
+        Watch(0.5f, enemies, seen);
+        Assert.All(seen, s => Assert.Equal(new[] { State.Attack, State.Hit }, s.Take(2)));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    // An Officer attacking the player who aims at it evades to a point 4 units to its side, not near the world origin
+    // (where the player stands here).
+    [Fact]
+    public void OfficerTargetedByThePlayer_EvadesBesideItself()
+    {
+        Scene(Vector3.zero, 0f);
+        var officer = Spawn("Officer");
+        var targeting = player.GetComponent<PlayerManager>().TargetingScript;
+        Assert.True(Until(() => officer.State == State.Attack && targeting.TargetTransform == officer.transform, 15f));
+        float nearest = float.MaxValue;
+        for (int f = 0; f < 90; f++) { EngineLoop.Frame(); nearest = Mathf.Min(nearest, Vector3.Distance(officer.transform.position, player.transform.position)); }
+        Assert.True(nearest > 6f, nearest.ToString());
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    // The player on a crate, another enemy (standing, its controller off) across the line to it: the attacking Officer's
+    // shooting-cone linecast on the enemies' layer finds it, and the Officer steps to a point 4 units to its side.
+    [Fact]
+    public void OfficerWithAnEnemyInItsLineOfFire_StepsAside()
+    {
+        var crate = Part.New("Crate");
+        crate.transform.position = new Vector3(0f, 0.5f, 0f);
+        Part.Add<BoxCollider>(crate, b => b.size = new Vector3(2f, 1f, 2f));
+        Part.Activate(crate);
+        Scene(new Vector3(0f, 1f, 0f), 0f);
+        var blocker = EnemyParts.Enemy("Melee", new Vector3(0f, 0f, 4f)).GetComponent<EnemyController>();
+        var officer = Spawn("Officer");
+        EngineLoop.Frame();
+        blocker.enabled = blocker.Agent.enabled = false;
+        blocker.gameObject.SetActive(true);
+        Assert.True(Until(() => officer.State == State.Attack, 15f));
+        float nearest = float.MaxValue, aside = 0f;
+        for (int f = 0; f < 60; f++)
+        {
+            EngineLoop.Frame();
+            nearest = Mathf.Min(nearest, Vector3.Distance(officer.transform.position, player.transform.position));
+            aside = Mathf.Max(aside, Mathf.Abs(officer.transform.position.x));
+        }
+        Assert.True(aside > 2f && nearest > 6f, aside + " " + nearest);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    // Wanderers that see the player 37 units off follow before they attack. A sniper placed facing away from the world
+    // origin, the player below it too steeply to see, first looks ahead of itself and down: it sees the player.
+    [Fact]
+    public void FirstSight_WanderersFollowAFarPlayer_SniperLooksAheadOfItself()
+    {
+        Scene(new Vector3(0f, 0f, -20f));
+        var enemies = new[] { "Melee", "Officer", "Swat", "SwatShield" }.Select(k => Spawn(k)).ToArray();
+        foreach (var e in enemies) e.GetType().GetField("DefaultState").SetValue(e, State.Wander);
+        var sniper = EnemyParts.Snipers(new Vector3(0f, 10f, -14f)).Snipers[0];
+        sniper.transform.rotation = Quaternion.LookRotation(Vector3.back);
+        var seen = enemies.Select(e => new List<State>()).ToArray();
+        Watch(8f, enemies, seen);
+        Assert.All(seen, s => Assert.Equal(new[] { State.Spawn, State.Wander, State.Follow }, s.Take(3)));
+        Assert.True(sniper.GetComponent<Enemy_Sensor_Vision>().TargetVisible);
         Assert.Empty(EngineLoop.Errors);
     }
 }
