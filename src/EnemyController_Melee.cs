@@ -454,6 +454,7 @@ public class EnemyController_Melee : EnemyController {
 
     if (activeSpawner == null) {
       Debug.Log(transform.name + " no spawner found! t: " + Time.time);
+      // The picks are random and may miss a free spawner: the request is made again next frame.
       Invoke("SetStateToSpawn", 0f);
       return;
     }
