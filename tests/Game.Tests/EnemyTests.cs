@@ -405,20 +405,20 @@ public class EnemyTests : TestBase
         Assert.Empty(EngineLoop.Errors);
     }
 
-    // The player out of sight behind the spawners: the four walk to the objective and attack it. Killed once, they come
-    // back with the hit pause over, so a strong hit turns critical in the frame of the hit: they go straight to Hit, no
-    // later transition of that frame (the hit flag's Follow) replaces it.
+    // The four attack the player; a strong hit turns critical once the hit pause is over. The player is gone (far away)
+    // in that very frame: they go straight to Hit, no later transition of that frame (Move, Follow) replaces it.
     [Fact]
-    public void CriticalHitWhileAttackingTheObjective_GoesStraightToHit()
+    public void CriticalHitWhileAttacking_GoesStraightToHit()
     {
-        Scene(new Vector3(0f, 0f, 60f));
-        EnemyParts.Objective(new Vector3(0f, 0f, 8f), false);
+        Scene(Vector3.zero);
+        health.maxHealth = health.curHealth = 100000;
         var enemies = new[] { "Melee", "Officer", "Swat", "SwatShield" }.Select(k => Spawn(k)).ToArray();
-        foreach (var e in enemies) e.GetType().GetField("DefaultState").SetValue(e, State.Move);
-        Assert.True(Until(() => enemies.All(e => e.State == State.Attack), 10f));
-        foreach (var e in enemies) e.HealthScript.AdjustCurrentHealth(-1000);
-        Assert.True(Until(() => enemies.All(e => e.gameObject.activeSelf && e.State == State.Attack), 15f));
-        foreach (var e in enemies) { e.HealthScript.AdjustCurrentHealth(-1); e.HealthScript.ApplyHitForce(e.transform.forward * -20f); }
+        Assert.True(Until(() => enemies.All(e => e.gameObject.activeSelf && e.State == State.Attack), 20f));
+        foreach (var e in enemies) { e.HealthScript.ApplyHitForce(e.transform.forward * -20f); e.HealthScript.AdjustCurrentHealth(-1); }
+        var pause = typeof(EnemyHealth).GetField("hitPauseTimer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        Assert.True(Until(() => (float)pause.GetValue(enemies[0].HealthScript) <= 0f, 2f));
+        Assert.All(enemies, e => Assert.Equal(State.Attack, e.State));
+        player.transform.position = new Vector3(0f, 0f, -300f);
         var seen = enemies.Select(e => new List<State>()).ToArray();
         Watch(0.5f, enemies, seen);
         Assert.All(seen, s => Assert.Equal(new[] { State.Attack, State.Hit }, s.Take(2)));
