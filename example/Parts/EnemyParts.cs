@@ -90,8 +90,11 @@ public static class EnemyParts
     {
         var go = Part.New("EnemySniperManager");
         var snipers = new EnemyController[positions.Length];
-        for (int i = 0; i < positions.Length; i++) snipers[i] = Enemy("SwatSniper", positions[i]).GetComponent<EnemyController>();
-        foreach (var s in snipers) s.transform.rotation = Quaternion.LookRotation(new Vector3(-s.transform.position.x, 0f, -s.transform.position.z));
+        for (int i = 0; i < positions.Length; i++)
+        {
+            snipers[i] = Enemy("SwatSniper", positions[i]).GetComponent<EnemyController>();
+            snipers[i].transform.rotation = Quaternion.LookRotation(new Vector3(-positions[i].x, 0f, -positions[i].z));
+        }
         var manager = Part.Add<EnemySniperManager>(go, m => m.Snipers = snipers);
         Part.Activate(go);
         return manager;
