@@ -5,12 +5,12 @@ public class MainMenu_DisableOnPopup : MonoBehaviour {
 	
 	public GameObject[] popupObjects;
 
-	List<IControlClickable> _clickableControlls;
+	List<IControlClickable> _clickableControls;
 	List<IPopupable> _popupables;
 	
 	void Awake()
 	{
-		_clickableControlls = new List<IControlClickable>();
+		_clickableControls = new List<IControlClickable>();
 		_popupables = new List<IPopupable>();
 		foreach( GameObject go in popupObjects )
 		{
@@ -20,7 +20,7 @@ public class MainMenu_DisableOnPopup : MonoBehaviour {
 			{
 				if( mb is IControlClickable )
 				{
-					_clickableControlls.Add(mb as IControlClickable);
+					_clickableControls.Add(mb as IControlClickable);
 				}
 			}
 			
@@ -62,7 +62,7 @@ public class MainMenu_DisableOnPopup : MonoBehaviour {
 		
 		foreach( IControlClickable icc in MainMenu_Manager.clickableControls )
 		{
-			if( !_clickableControlls.Contains( icc ) ) icc.SetEnabled( false );
+			if( !_clickableControls.Contains( icc ) ) icc.SetEnabled( false );
 		}
 	}
 	
