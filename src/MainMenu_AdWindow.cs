@@ -19,14 +19,14 @@ public class MainMenu_AdWindow : MonoBehaviour {
 	void OnEnable()
 	{
     	UIEventListener.Get(closeButton.gameObject).onClick += CloseWindow;
-		UIEventListener.Get(neverShowButton.gameObject).onClick += OnShowNeverButton;
+		UIEventListener.Get(neverShowButton.gameObject).onClick += OnNeverShowButton;
 		UIEventListener.Get(linkButton.gameObject).onClick += OnLinkButton;
 	}
 	
 	void OnDisable()
 	{
         UIEventListener.Get(closeButton.gameObject).onClick -= CloseWindow;
-		UIEventListener.Get(neverShowButton.gameObject).onClick -= OnShowNeverButton;
+		UIEventListener.Get(neverShowButton.gameObject).onClick -= OnNeverShowButton;
 		UIEventListener.Get(linkButton.gameObject).onClick -= OnLinkButton;
 	}
 	
@@ -81,7 +81,7 @@ public class MainMenu_AdWindow : MonoBehaviour {
 		grannyCamera.enabled = true;	
 	}
 	
-	void OnShowNeverButton( GameObject go )
+	void OnNeverShowButton( GameObject go )
 	{
 		CloseWindow( gameObject );
 		PlayerPrefs.SetInt("hideAdWindow", 1 );
