@@ -117,7 +117,8 @@ public class MainMenu_WeaponSlot_BuyPopup : MonoBehaviour, IPopupable
     {
         if (MainMenu_Manager.Instance.TotalScore >= Slot.Price)
         {
-            MainMenu_Manager.Instance.ChangeTotalScore(-Slot.Price); PlayerPrefs.SetInt("total_score", MainMenu_Manager.Instance.TotalScore);
+            MainMenu_Manager.Instance.ChangeTotalScore(-Slot.Price);
+            PlayerPrefs.SetInt("total_score", MainMenu_Manager.Instance.TotalScore);
 
             // The slot is unlocked and the popup closed before the slot status is saved, so the
             // saved state includes the unlock.
