@@ -23,10 +23,10 @@ public class Tutorial_PlayerHealth : PlayerHealth {
         targetingScript = GetComponent<Targeting>();
 
         if (!Armor)
-            Armor = GetComponent<PlayerArmor>() as PlayerArmor;
+            Armor = GetComponent<PlayerArmor>();
 
         if (!ManagerScript)
-            ManagerScript = GetComponent<PlayerManager>() as PlayerManager;
+            ManagerScript = GetComponent<PlayerManager>();
 
         if (!MainCam)
             MainCam = Camera.main;

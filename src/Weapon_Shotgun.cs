@@ -121,7 +121,7 @@ public class Weapon_Shotgun : MonoBehaviour, IWeapon {
 		targetingScript.WeaponTransform = MuzzleTransform;
 
 		// Calc fire rate
-		actualFireRate = 60f / (float)RateOfFire;
+		actualFireRate = 60f / RateOfFire;
 
 		// Set ammo count
 		if (HUD_AmmoDisplay.Instance != null) {
