@@ -36,8 +36,7 @@ public class Tutorial_PlayerWeaponSlot : WeaponSlot
 
         Weapon.SetSlot(this);
         
-        WeaponUpgradeController weaponUpgrade = null;
-        weaponUpgrade = _instance.GetComponent<WeaponUpgradeController>();
+        WeaponUpgradeController weaponUpgrade = _instance.GetComponent<WeaponUpgradeController>();
         if (weaponUpgrade != null)
         {
             weaponUpgrade.UpgradeLevel = weaponUpgradeLevel;

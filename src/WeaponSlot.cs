@@ -59,8 +59,7 @@ public class WeaponSlot : MonoBehaviour
 		
 		Weapon.SetSlot(this);
 		
-		WeaponUpgradeController weaponUpgrade = null;
-		weaponUpgrade = _instance.GetComponent<WeaponUpgradeController>();
+		WeaponUpgradeController weaponUpgrade = _instance.GetComponent<WeaponUpgradeController>();
 		if (weaponUpgrade != null) 
 		{
 			// Missing keys read as 0, meaning no upgrades.
