@@ -47,7 +47,7 @@ public class TP_Motor : MonoBehaviour
     public void UpdateMotor()
     {
         // Rotates first so the input is transformed using this frame's camera-aligned heading.
-        SnapAllignWithCamera();
+        SnapAlignWithCamera();
         ProcessMotion();
     }
 
@@ -69,7 +69,7 @@ public class TP_Motor : MonoBehaviour
         ControllerScript.controller.Move(MoveVector * Time.deltaTime);
     }
 
-    private void SnapAllignWithCamera()
+    private void SnapAlignWithCamera()
     {
         Quaternion targetRotation = Quaternion.Euler(myTransform.eulerAngles.x, CameraScript.X, myTransform.eulerAngles.z);
         // Eases toward the camera's yaw at about 10 times deltaTime per frame instead of snapping.
