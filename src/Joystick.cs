@@ -13,7 +13,7 @@ public class Joystick : MonoBehaviour
     Vector2 startingPosition;
     Vector2 touchDistance;
     Vector2 touchBeganPos;
-    int touchIndex = -1;
+    int touchFingerId = -1;
     #endregion
 
     void Awake()
@@ -52,13 +52,13 @@ public class Joystick : MonoBehaviour
                 if ( touch.position.x < Screen.width / 2 && touch.phase == TouchPhase.Began )
                 {
                     touchBeganPos = touch.position;
-                    if ( touchIndex == -1 || touch.fingerId != touchIndex )
+                    if ( touchFingerId == -1 || touch.fingerId != touchFingerId )
                     {
-                        touchIndex = touch.fingerId;
+                        touchFingerId = touch.fingerId;
                     } //end if
                 } //end if
 
-                if ( touchIndex == touch.fingerId )
+                if ( touchFingerId == touch.fingerId )
                 {
                     // Measured from the touch-down point.
                     touchDistance = touch.position - touchBeganPos;
@@ -85,12 +85,12 @@ public class Joystick : MonoBehaviour
     {
         startingPosition = Vector2.zero;
         touchDistance = Vector2.zero;
-        touchIndex = -1;
+        touchFingerId = -1;
     } //end ResetJoystick
 
     bool IsFingerDown()
     {
-        return touchIndex == -1 ? false : true;
+        return touchFingerId == -1 ? false : true;
     } //end IsFingerDown
 
     /// <summary>
@@ -98,7 +98,7 @@ public class Joystick : MonoBehaviour
     /// </summary>
     void LatchedFinger( int fingerId )
     {
-        if ( touchIndex == fingerId )
+        if ( touchFingerId == fingerId )
         {
             ResetJoystick();
         } //end if
