@@ -196,10 +196,10 @@ public class Targeting : MonoBehaviour
 				// The nearest listed enemy becomes the target.
 				foreach(Transform transf in targetEnemyList)
 	            {
-	                float clickDist = Vector3.Distance(myTransform.position, transf.position);
-	                if (clickDist < curDist)
+	                float enemyDist = Vector3.Distance(myTransform.position, transf.position);
+	                if (enemyDist < curDist)
 	                {
-	                    curDist = clickDist;
+	                    curDist = enemyDist;
 	                    targetTransform = transf;
 						SetTargetEnemy(targetTransform);
 	                }
