@@ -46,7 +46,7 @@ public class PlayerItemPickupFX : MonoBehaviour {
 	/// The pickup amount is ignored. Every pickup restarts the timer and replays the scale and fade
 	/// tweens from the start.
 	/// </summary>
-	private void OnPickup(float i)
+	private void OnPickup(float amount)
 	{
 		timer = 0;
 		PickupRing.SetActiveRecursively(true);
