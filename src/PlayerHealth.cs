@@ -161,9 +161,9 @@ public class PlayerHealth : MonoBehaviour
         PlayerManager.State = GameState.GameOver;
         YouDied.enabled = true;
 
-        foreach (HUD_IngameAnchor a in HUD_IngameAnchor.anchorList)
+        foreach (HUD_IngameAnchor anchor in HUD_IngameAnchor.anchorList)
         {
-            a.DisableAnchor();
+            anchor.DisableAnchor();
         }
 
         if (ReviveScript != null) { ReviveScript.ShowReviveMenu(); }
