@@ -46,13 +46,13 @@ public class DailyGoalManager : MonoBehaviour
         }
     }
 
-    public static DailyGoalManager Insatnce;
+    public static DailyGoalManager Instance;
 
     public Goal[] Goals = new Goal[0];
 
     void Awake()
     {
-        Insatnce = this;
+        Instance = this;
     }
 
     void Update()

@@ -23,9 +23,9 @@ public class PauseMenu_DailyBonus : MonoBehaviour
     {
         int _completedCount = 0;
 
-        for (int i = 0; i < DailyGoalManager.Insatnce.Goals.Length; i++)
+        for (int i = 0; i < DailyGoalManager.Instance.Goals.Length; i++)
         {
-            if (DailyGoalManager.Insatnce.Goals[i].Completed)
+            if (DailyGoalManager.Instance.Goals[i].Completed)
             {
                 _completedCount ++;
             }
@@ -36,7 +36,7 @@ public class PauseMenu_DailyBonus : MonoBehaviour
         // in en-US.
         BonusText.text = "+" + string.Format("{0:n0}", bonusPrice);
 
-        if (_completedCount >= DailyGoalManager.Insatnce.Goals.Length)
+        if (_completedCount >= DailyGoalManager.Instance.Goals.Length)
         {
             CompletedTexture.enabled = true;
             DefaultTexture.enabled = false;
