@@ -14,17 +14,17 @@ public class GUI_Helper : MonoBehaviour
     /// </summary>
     public static Rect CalculateOffset( Rect source, bool calcScale )
     {
-        Rect realtiveOffset;
+        Rect relativeOffset;
         if( calcScale )
         {
-            realtiveOffset = new Rect(source.x / 960.0f, source.y / 640.0f, Screen.width / 960.0f, Screen.height / 640.0f);
+            relativeOffset = new Rect(source.x / 960.0f, source.y / 640.0f, Screen.width / 960.0f, Screen.height / 640.0f);
         }
         else
         {
-            realtiveOffset = new Rect(source.x / 960.0f, source.y / 640.0f, Screen.width / 960.0f, Screen.width / 960.0f);
+            relativeOffset = new Rect(source.x / 960.0f, source.y / 640.0f, Screen.width / 960.0f, Screen.width / 960.0f);
         }
         
-        Rect _offset = new Rect( Screen.width * realtiveOffset.x, Screen.height * realtiveOffset.y, source.width * realtiveOffset.width, source.height * realtiveOffset.height );
+        Rect _offset = new Rect( Screen.width * relativeOffset.x, Screen.height * relativeOffset.y, source.width * relativeOffset.width, source.height * relativeOffset.height );
         return _offset;
     }
 
@@ -33,8 +33,8 @@ public class GUI_Helper : MonoBehaviour
     /// </summary>
     public static Vector2 CalculateOffset( Vector2 source )
     {
-        Vector2 realtiveOffset = new Vector2( source.x / 960.0f, source.y / 640.0f );
-        Vector2 _offset = new Vector2( Screen.width * realtiveOffset.x, Screen.height * realtiveOffset.y );
+        Vector2 relativeOffset = new Vector2( source.x / 960.0f, source.y / 640.0f );
+        Vector2 _offset = new Vector2( Screen.width * relativeOffset.x, Screen.height * relativeOffset.y );
         return _offset;
     }
 
@@ -51,14 +51,14 @@ public class GUI_Helper : MonoBehaviour
     /// </summary>
     public static void CalculateFontSize( GUIText source )
     {
-        float realtiveWidth = Screen.width / 1300.0f;
-        if ( realtiveWidth <= 1.0f )
+        float relativeWidth = Screen.width / 1300.0f;
+        if ( relativeWidth <= 1.0f )
         {
             source.font = ( Font )Resources.Load( "fonts/INFO_TEXT_IPAD1" );
             source.material = ( Material )Resources.Load( "fonts/m_INFO_TEXT_IPAD1" );
         } //end if
 
-        if ( realtiveWidth > 1.0f )
+        if ( relativeWidth > 1.0f )
         {
             source.font = ( Font )Resources.Load( "fonts/INFO_TEXT_IPAD3" );
             source.material = ( Material )Resources.Load( "fonts/m_INFO_TEXT_IPAD3" );
@@ -70,16 +70,16 @@ public class GUI_Helper : MonoBehaviour
     /// </summary>
     public static void CalculateFontSize( GUIText source, bool useSmallFont )
     {
-        float realtiveWidth = Screen.width / 1300.0f;
+        float relativeWidth = Screen.width / 1300.0f;
         if ( useSmallFont )
         {
-            if ( realtiveWidth <= 1.0f )
+            if ( relativeWidth <= 1.0f )
             {
                 source.font = ( Font )Resources.Load( "fonts/AMMO_DISPLAY_IPAD1" );
                 source.material = ( Material )Resources.Load( "fonts/m_AMMO_DISPLAY_IPAD1" );
             } //end if
 
-            if ( realtiveWidth > 1.0f )
+            if ( relativeWidth > 1.0f )
             {
                 source.font = ( Font )Resources.Load( "fonts/AMMO_DISPLAY_IPAD3" );
                 source.material = ( Material )Resources.Load( "fonts/m_AMMO_DISPLAY_IPAD3" );
