@@ -68,25 +68,25 @@ public class EnemyController_Swat : EnemyController {
 	
 	public override void Awake() {
 		base.Awake();
-		if (!(bool)Agent) {
+		if (!Agent) {
 			Agent = GetComponent<NavMeshAgent>();
 		}
-		if (!(bool)moveScript) {
+		if (!moveScript) {
 			moveScript = GetComponent<EnemySteering_MoveToPos>();
 		}
-		if (!(bool)wanderScript) {
+		if (!wanderScript) {
 			wanderScript = GetComponent<EnemySteering_Wander>();
 		}
-		if (!(bool)visionScript) {
+		if (!visionScript) {
 			visionScript = GetComponent<Enemy_Sensor_Vision>();
 		}
-		if (!(bool)hearingScript) {
+		if (!hearingScript) {
 			hearingScript = GetComponent<Enemy_Sensor_Hearing>();
 		}
-		if (!(bool)animationScript) {
+		if (!animationScript) {
 			animationScript = GetComponent<Enemy_Animator>();
 		}
-		if (!(bool)playerManager) {
+		if (!playerManager) {
 			playerManager = GameObject.FindWithTag("Player").GetComponent<PlayerManager>();  
 		}
 		
