@@ -112,7 +112,7 @@ public class EnemyController_SwatShield : EnemyController
 		
 		activeSpawner = null;
 		
-		shootingConeMask = (LayerMask)(1 << GameObj.layer);
+		shootingConeMask = 1 << GameObj.layer;
 		
 		// The navigation speed is kept so it can be restored after AttackSpeed is applied, both on
 		// leaving attack and on disable.

@@ -35,7 +35,7 @@ public class EnemyLevelUp : MonoBehaviour
 		// Every weapon starts hidden, and only the selected one is shown again.
 		foreach(LevelUp l in levelUps)
 		{
-			((MonoBehaviour) l.WeaponScript).gameObject.SetActive(false);
+			l.WeaponScript.gameObject.SetActive(false);
 			l.Weapon = l.WeaponScript as IEnemyWeapon;
 		}
 

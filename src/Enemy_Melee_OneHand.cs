@@ -127,7 +127,7 @@ public class Enemy_Melee_OneHand : MonoBehaviour, IEnemyWeapon
 		{
 			// While the player is in range this weapon takes over both scripts. The previous
 			// weapon is remembered so it can be restored when the player leaves.
-			if(controllerScript.ActiveWeapon != (IEnemyWeapon)this)
+			if(controllerScript.ActiveWeapon != this)
 			{
 				LastActiveWeapon = controllerScript.ActiveWeapon;
 				
@@ -142,7 +142,7 @@ public class Enemy_Melee_OneHand : MonoBehaviour, IEnemyWeapon
 			// The cooldown is cleared out of range. Because the check below needs a value under 0,
 			// the first swing after re-entry starts one call later.
 			fireRateTimer = 0f;
-			if(controllerScript.ActiveWeapon == (IEnemyWeapon)this)
+			if(controllerScript.ActiveWeapon == this)
 			{
 				controllerScript.ActiveWeapon = LastActiveWeapon;
 				animatorScript.ActiveWeapon = LastActiveWeapon;

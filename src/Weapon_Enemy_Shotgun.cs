@@ -233,7 +233,7 @@ public class Weapon_Enemy_Shotgun : MonoBehaviour, IEnemyWeapon
 
             Tracer.Emit( ray.origin, ray.direction * TracerSpeed, Tracer.minSize, Tracer.maxEnergy, Color.white );
             RaycastHit hit;
-            if ( Physics.Raycast( ray, out hit, 100, ( int )LayersChecked ) )
+            if ( Physics.Raycast( ray, out hit, 100, LayersChecked ) )
             {
                 Quaternion rot = Quaternion.FromToRotation( Vector3.up, hit.normal );
                 if ( hit.collider == player.collider )

@@ -218,7 +218,7 @@ public class Weapon_Enemy_Sniper : MonoBehaviour, IEnemyWeapon
         RaycastHit hit;
         // Shots reach 100 units and only hit LayersChecked. A miss emits no tracer and deals no
         // damage.
-        if ( Physics.Raycast( ray, out hit, 100.0f, ( int )LayersChecked ) )
+        if ( Physics.Raycast( ray, out hit, 100.0f, LayersChecked ) )
         {
             Tracer.Emit( ray.origin, ray.direction * TracerSpeed, Tracer.minSize, Tracer.maxEnergy, Color.white );
 
