@@ -77,12 +77,12 @@ public class EnemyController_Officer : EnemyController
 		GameObj.SetActive(false);
 		shootingConeMask = 1 << GameObj.layer;
 		
-		TargetObjectiveHealth[] go = (TargetObjectiveHealth[])FindObjectsOfType(typeof(TargetObjectiveHealth));
+		TargetObjectiveHealth[] objectives = (TargetObjectiveHealth[])FindObjectsOfType(typeof(TargetObjectiveHealth));
 		Targets = new List<Transform>();
 		
-		if (go != null && go.Length > 0)
+		if (objectives != null && objectives.Length > 0)
 		{
-			foreach (TargetObjectiveHealth target in go)
+			foreach (TargetObjectiveHealth target in objectives)
 			{
 				Targets.Add(target.transform);
 			}

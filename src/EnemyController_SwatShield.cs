@@ -122,14 +122,14 @@ public class EnemyController_SwatShield : EnemyController
 		
 		// Objectives are gathered once. Only TargetObjectiveHealth objects present at Start become
 		// Move-state targets.
-		TargetObjectiveHealth[] tmpTargets = (TargetObjectiveHealth[])FindObjectsOfType(typeof(TargetObjectiveHealth));
+		TargetObjectiveHealth[] objectives = (TargetObjectiveHealth[])FindObjectsOfType(typeof(TargetObjectiveHealth));
 		Targets = new List<Transform>();
 	
-		if (tmpTargets != null && tmpTargets.Length > 0)
+		if (objectives != null && objectives.Length > 0)
 		{
-			foreach(TargetObjectiveHealth tmp in tmpTargets)
+			foreach(TargetObjectiveHealth objective in objectives)
 			{
-				Targets.Add(tmp.transform);
+				Targets.Add(objective.transform);
 			}
 		}
 		
@@ -771,24 +771,24 @@ public class EnemyController_SwatShield : EnemyController
 			return null;
 		}
 		
-		Transform tTarget = Targets[0];
+		Transform closest = Targets[0];
 		
 		if (Targets.Count == 1)
 		{
-			CurrentTarget = tTarget;
-			return tTarget;
+			CurrentTarget = closest;
+			return closest;
 		}
 		
-		foreach(Transform tmp in Targets)
+		foreach(Transform target in Targets)
 		{
-			if(Vector3.Distance(_myTransform.position, tmp.position) < Vector3.Distance(_myTransform.position, tTarget.position))
+			if(Vector3.Distance(_myTransform.position, target.position) < Vector3.Distance(_myTransform.position, closest.position))
 			{
-				tTarget = tmp;
+				closest = target;
 			}
 		}
 		
-		CurrentTarget = tTarget;
-		return tTarget;
+		CurrentTarget = closest;
+		return closest;
 	}
 	/// <summary>
 	/// With the defaults, each enemy level-up lengthens bursts 5 s → 7 s → 9 s.
