@@ -121,10 +121,10 @@ public class EnemySpawnManager : MonoBehaviour
 			PopulateRandomEvents(playerManager.rank);
 		}
 
-		GameObject o = _eventPrefabs.Dequeue();
-		GameObject g = Instantiate(o, transform.position, transform.rotation) as GameObject;
+		GameObject prefab = _eventPrefabs.Dequeue();
+		GameObject eventObject = Instantiate(prefab, transform.position, transform.rotation) as GameObject;
 
-		g.name = o.name + "_" + activeEventID.ToString();
+		eventObject.name = prefab.name + "_" + activeEventID.ToString();
 		
 		// The boss event is enqueued last, so an empty queue after dequeuing marks this event as
 		// the boss.
@@ -139,7 +139,7 @@ public class EnemySpawnManager : MonoBehaviour
 			_bossEvent = false;
 		}
 		
-		return g.GetComponent<EnemyEventSpawn>();
+		return eventObject.GetComponent<EnemyEventSpawn>();
 	}
 	
 	private void PopulateRandomEvents(int playerRank)

@@ -96,8 +96,8 @@ public class Tutorial_EnemySpawnManager : EnemySpawnManager {
             return null;
 
         GameObject prefab = this._eventPrefabs.Dequeue();
-        GameObject _tmp = Instantiate(prefab, transform.position, transform.rotation) as GameObject;
-        _tmp.name = prefab.name + "_" + activeEventID;
+        GameObject eventObject = Instantiate(prefab, transform.position, transform.rotation) as GameObject;
+        eventObject.name = prefab.name + "_" + activeEventID;
         // The boss event is always queued last, so an empty queue after dequeuing means the boss
         // wave.
         if (this._eventPrefabs.Count == 0)
@@ -110,7 +110,7 @@ public class Tutorial_EnemySpawnManager : EnemySpawnManager {
             waveMesssage.ShowGUI();
             this._bossEvent = false;
         }
-        return _tmp.GetComponent<EnemyEventSpawn>();
+        return eventObject.GetComponent<EnemyEventSpawn>();
     }
 
     private void PopulateRandomEvents(int playerRank)
