@@ -133,7 +133,7 @@ public class EnemyController_Melee : EnemyController {
     stateMethod();
   }
 
-  FState SetDefaultState() {
+  FState GetDefaultState() {
     if (DefaultState == EnemyState.Follow) {
       return new FState(EnterState_FollowPlayer);
     } else if (DefaultState == EnemyState.Wander) {
@@ -146,8 +146,8 @@ public class EnemyController_Melee : EnemyController {
     }
   }
 
-  void GetDefaultState() {
-    stateMethod = SetDefaultState();
+  void SetDefaultState() {
+    stateMethod = GetDefaultState();
   }
 
   //-------------WANDER STATE-------------//
@@ -218,7 +218,7 @@ public class EnemyController_Melee : EnemyController {
         // The last known position was reached without sight of the player. Non-follow enemies fall
         // back to their default state, and follow enemies re-aim at the player's current position.
         if (DefaultState != EnemyState.Follow) {
-          ExitState_FollowPlayer(SetDefaultState());
+          ExitState_FollowPlayer(GetDefaultState());
         } else {
           LastKnownPlayerPosition = playerManager.transform.position;
           moveScript.Target = LastKnownPlayerPosition;
@@ -486,9 +486,9 @@ public class EnemyController_Melee : EnemyController {
 
     // Arriving within 1 unit of the spawner's move target counts as done.
     if (Vector3.Distance(Agent.transform.position, activeSpawner.MoveTarget.position) < 1f) {
-      // GetDefaultState itself becomes the state for one frame. It swaps in the default Enter
+      // SetDefaultState itself becomes the state for one frame. It swaps in the default Enter
       // method, which runs on the frame after.
-      ExitState_Spawn(new FState(GetDefaultState));
+      ExitState_Spawn(new FState(SetDefaultState));
     }
   }
 

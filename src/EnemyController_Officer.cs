@@ -154,7 +154,7 @@ public class EnemyController_Officer : EnemyController
 		stateMethod();
 	}
 	
-	private FState SetDefaultState ()
+	private FState GetDefaultState ()
 	{
 		if (DefaultState == EnemyController.EnemyState.Follow)
 		{
@@ -174,11 +174,11 @@ public class EnemyController_Officer : EnemyController
 		return new FState(EnterState_Spawn);
 	}
 	
-	private void GetDefaultState ()
+	private void SetDefaultState ()
 	{
 		// Used as a one-frame state. When run, it replaces itself with the default's Enter method,
 		// which then runs on the next frame.
-		stateMethod = SetDefaultState();
+		stateMethod = GetDefaultState();
 	}
 
 	#region Wander
@@ -545,7 +545,7 @@ public class EnemyController_Officer : EnemyController
 		// Being within 1 unit of the spawner's MoveTarget counts as having arrived.
 		if (Vector3.Distance(Agent.transform.position, activeSpawner.MoveTarget.position) < 1f)
 		{
-			ExitState_Spawn(GetDefaultState);
+			ExitState_Spawn(SetDefaultState);
 		}
 	}
 	

@@ -169,7 +169,7 @@ public class EnemyController_Swat : EnemyController {
 		stateMethod();
 	}
 
-	private FState SetDefaultState() {
+	private FState GetDefaultState() {
 		if (DefaultState == EnemyState.Follow) {
 			return EnterState_FollowPlayer;
 		}
@@ -187,8 +187,8 @@ public class EnemyController_Swat : EnemyController {
 	/// Used as an FState in ExitState_Spawn, so the handoff takes three frames: this picks the
 	/// Enter method, the next frame runs it, and the frame after runs its State method.
 	/// </summary>
-	private void GetDefaultState() {
-		stateMethod = SetDefaultState();
+	private void SetDefaultState() {
+		stateMethod = GetDefaultState();
 	}
 	
 	#endregion
@@ -548,7 +548,7 @@ public class EnemyController_Swat : EnemyController {
 		moveScript.MoveToTarget();
 		
 		if (Vector3.Distance(Agent.transform.position, activeSpawner.MoveTarget.position) < 1) {
-			ExitState_Spawn(GetDefaultState);
+			ExitState_Spawn(SetDefaultState);
 		}
 	}
 	private void ExitState_Spawn(FState targetState) {

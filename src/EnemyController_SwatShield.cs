@@ -215,7 +215,7 @@ public class EnemyController_SwatShield : EnemyController
 	/// <summary>
 	/// Any DefaultState other than Follow, Wander or Move maps to EnterState_Spawn.
 	/// </summary>
-	FState SetDefaultState()
+	FState GetDefaultState()
 	{
 		if (DefaultState == EnemyState.Follow)
 		{
@@ -239,9 +239,9 @@ public class EnemyController_SwatShield : EnemyController
 	/// Passed to ExitState_Spawn. When it runs, it replaces itself with the default entry method,
 	/// which then runs on the next frame.
 	/// </summary>
-	void GetDefaultState()
+	void SetDefaultState()
 	{
-		stateMethod = SetDefaultState();
+		stateMethod = GetDefaultState();
 	}
 	#endregion
 	#region States
@@ -694,7 +694,7 @@ public class EnemyController_SwatShield : EnemyController
 		// The spawn walk ends within 1 unit of the spawner's MoveTarget.
 		if (Vector3.Distance(Agent.transform.position, activeSpawner.MoveTarget.position) < 1.0f)
 		{
-			ExitState_Spawn(GetDefaultState);
+			ExitState_Spawn(SetDefaultState);
 		}
 	}
 	
