@@ -112,7 +112,7 @@ public class EnemyController_SwatShield : EnemyController
 		
 		activeSpawner = null;
 		
-		shootingConeMask = (LayerMask)(1 << GameObj.layer);
+		shootingConeMask = 1 << GameObj.layer;
 		
 		// The navigation speed is kept so it can be restored after AttackSpeed is applied, both on
 		// leaving attack and on disable.
@@ -122,14 +122,14 @@ public class EnemyController_SwatShield : EnemyController
 		
 		// Objectives are gathered once. Only TargetObjectiveHealth objects present at Start become
 		// Move-state targets.
-		TargetObjectiveHealth[] tmpTargets = (TargetObjectiveHealth[])FindObjectsOfType(typeof(TargetObjectiveHealth));
+		TargetObjectiveHealth[] objectives = (TargetObjectiveHealth[])FindObjectsOfType(typeof(TargetObjectiveHealth));
 		Targets = new List<Transform>();
 	
-		if (tmpTargets != null && tmpTargets.Length > 0)
+		if (objectives != null && objectives.Length > 0)
 		{
-			foreach(TargetObjectiveHealth tmp in tmpTargets)
+			foreach(TargetObjectiveHealth objective in objectives)
 			{
-				Targets.Add(tmp.transform);
+				Targets.Add(objective.transform);
 			}
 		}
 		
@@ -215,7 +215,7 @@ public class EnemyController_SwatShield : EnemyController
 	/// <summary>
 	/// Any DefaultState other than Follow, Wander or Move maps to EnterState_Spawn.
 	/// </summary>
-	FState SetDefaultState()
+	FState GetDefaultState()
 	{
 		if (DefaultState == EnemyState.Follow)
 		{
@@ -239,9 +239,9 @@ public class EnemyController_SwatShield : EnemyController
 	/// Passed to ExitState_Spawn. When it runs, it replaces itself with the default entry method,
 	/// which then runs on the next frame.
 	/// </summary>
-	void GetDefaultState()
+	void SetDefaultState()
 	{
-		stateMethod = SetDefaultState();
+		stateMethod = GetDefaultState();
 	}
 	#endregion
 	#region States
@@ -694,7 +694,7 @@ public class EnemyController_SwatShield : EnemyController
 		// The spawn walk ends within 1 unit of the spawner's MoveTarget.
 		if (Vector3.Distance(Agent.transform.position, activeSpawner.MoveTarget.position) < 1.0f)
 		{
-			ExitState_Spawn(GetDefaultState);
+			ExitState_Spawn(SetDefaultState);
 		}
 	}
 	
@@ -771,24 +771,24 @@ public class EnemyController_SwatShield : EnemyController
 			return null;
 		}
 		
-		Transform tTarget = Targets[0];
+		Transform closest = Targets[0];
 		
 		if (Targets.Count == 1)
 		{
-			CurrentTarget = tTarget;
-			return tTarget;
+			CurrentTarget = closest;
+			return closest;
 		}
 		
-		foreach(Transform tmp in Targets)
+		foreach(Transform target in Targets)
 		{
-			if(Vector3.Distance(_myTransform.position, tmp.position) < Vector3.Distance(_myTransform.position, tTarget.position))
+			if(Vector3.Distance(_myTransform.position, target.position) < Vector3.Distance(_myTransform.position, closest.position))
 			{
-				tTarget = tmp;
+				closest = target;
 			}
 		}
 		
-		CurrentTarget = tTarget;
-		return tTarget;
+		CurrentTarget = closest;
+		return closest;
 	}
 	/// <summary>
 	/// With the defaults, each enemy level-up lengthens bursts 5 s → 7 s → 9 s.
