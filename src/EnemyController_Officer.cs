@@ -616,7 +616,7 @@ public class EnemyController_Officer : EnemyController
 		NavMeshHit hit;
 		// Snaps the point to the NavMesh within 2 units on any area. If nothing is found, the
 		// unsnapped point is returned.
-		if (NavMesh.SamplePosition(p, out hit, 2, -1))
+		if (NavMesh.SamplePosition(p, out hit, 2, NavMesh.AllAreas))
 		{
 			return hit.position;
 		}
